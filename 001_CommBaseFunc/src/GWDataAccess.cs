@@ -284,7 +284,7 @@ namespace CommBaseFunc
         } // end getTable 
 
         // 获取带参数查询的表格
-        private DataTable getTableWithParams(string strSQL, params string[] values)
+        public DataTable getTableWithParams(string strSQL, params string[] values)
         {
             if (bSuccess == false)
             {

@@ -113,9 +113,9 @@ namespace CommDevice
             get
             {
                 if (ServerSock != null)
-                    return (int)DevType1.DevTcpClient;
+                    return DeviceType.TcpClient;
                 else if (deviceinfo == null)
-                    return (int)DevType1.NullDevice;
+                    return DeviceType.NoChannel;
                 else
                     return deviceinfo._DeviceType;
             }
@@ -354,7 +354,7 @@ namespace CommDevice
             this.LastRcvTime = DateTime.Now;
 
 			deviceinfo = new InfoDevice();
-			deviceinfo._DeviceType = (int)DevType1.DevTcpClient;
+			deviceinfo._DeviceType = DeviceType.TcpClient;
 			this._deviceName = "TcpClient:IP+Port";
 			//create ip and port
 			try
@@ -389,7 +389,7 @@ namespace CommDevice
             this.LastRcvTime = DateTime.Now;
 
 			deviceinfo = new InfoDevice();
-			deviceinfo._DeviceType = (int)DevType1.DevTcpClient;
+			deviceinfo._DeviceType = DeviceType.TcpClient;
 			this._deviceName = "TcpClient:IP+Port";
 			//create ip and port
 			try
@@ -1225,7 +1225,7 @@ namespace CommDevice
 			//record frame data
 			if (GlbData.log != null)
 			{
-                string strhex = CommBaseFunc.BaseFunction.GetStrHexData(DataFrame, DataFrame.Length);
+                string strhex = Logger.GetStrFromBytes(DataFrame, 0, DataFrame.Length);
 
                 System.Text.Encoding encoding = System.Text.Encoding.GetEncoding("gb2312");
 				byte[] m2=encoding.GetBytes("\r\n-----"+ DateTime.Now.AddSeconds(1).ToString("yyyy-MM-dd HH:mm:ss") + " " + Hint + "-----\r\n" + strhex + "\r\n");	

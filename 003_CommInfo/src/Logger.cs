@@ -126,7 +126,16 @@ namespace CommInfo
 
         public static void WriteLine(string message)
         {
-           
+            lock (typeof(Logger))
+            {
+                if (log == null)
+                    Init();
+                if (log == null)
+                    return;
+                byte[] line = Encoding.Default.GetBytes(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ") + message + "\r\n");
+                log.Write(line, 0, line.Length);
+                log.Flush();
+            }
         }
     }
     /// <summary>
@@ -262,6 +271,7 @@ namespace CommInfo
 		//福建3003b
 		_rule_HL3003b   =31,
 		_rule_GW = 32,
+		GW = _rule_GW,
 		_rule_GD = 33,
         //ZigBee集中器
         _rule_ZigBee = 34,
@@ -281,6 +291,13 @@ namespace CommInfo
         _rule_ZbDR = 43,
         //ZigBee协调器模块(这个规约点抄中断报文处理方式与抄表时一样,区别点仅仅是程序调用不同)
         _rule_ZbXC = 44,
+        ZJ,
+        HM,
+        XLT,
+        WL,
+        NW,
+        XJ,
+        Managent,
 
 
     };
@@ -314,7 +331,29 @@ namespace CommInfo
         Opened,
         Ready,
         Busy,
-        Malfunction
+        Malfunction,
+        //串口
+        Open,
+        DeviceErr,
+        //通讯正常：串口空闲、TCP客户端运行即为正常
+        OK,
+        Idle = OK,
+        Running = OK,
+        //TCP客户端
+        Query,
+        Startup,
+        Failed,
+        //TCP服务器
+        Connecting,
+        Reading,
+        Writting,
+        Shutdown,
+        //短信猫
+        DEV_STOP_STATUS,
+        DEV_WORKING_STATUS,
+        DEV_IDLE_STATUS,
+        DEV_BUSY_STATUS,
+        DEV_ERROR_STATUS
     };
     /// <summary>
     /// 时间单位

@@ -207,7 +207,7 @@ namespace CommProcess
             {
                 string str;
 
-                str = BaseFunction.GetStrHexData(DataFrame, DataFrame.Length);
+                str = Logger.GetStrFromBytes(DataFrame, 0, DataFrame.Length);
                 string hint = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 // "ErrRecv" blocks get no timestamp in their header. Every other hint gets the
                 // current local time.
@@ -381,6 +381,7 @@ namespace CommProcess
                     } break;
                 case ProtocolID.ZJ:
                     {
+                        ExplainData_ZJ();
                     } break;
             }
         }
@@ -424,8 +425,8 @@ namespace CommProcess
 
                 if (lDataLen0 != lDataLen1)
                 {
-                    _rb.RecvDealIndex = (_rb.RecvDealIndex + 1) % _rb.RecvData.Length;
                     AddErrByte(_rb.RecvData[_rb.RecvDealIndex % _rb.RecvData.Length]);
+                    _rb.RecvDealIndex = (_rb.RecvDealIndex + 1) % _rb.RecvData.Length;
                     continue;
                 }
                 int lDataLen = lDataLen0;

@@ -383,13 +383,13 @@ namespace DataFrameParse
                     else if (iFn == 3)
                     {
                         returnStr += "按数据单元标识确认和否认 \r\n";
-                        string infoClass = CommBaseFunc.BaseFunction.GetStringFromByte(pData[iPos]);
+                        string infoClass = GetStringFromByte(pData[iPos]);
                         iPos += 1;
                         while (iPos + 5 <= pData.Length - 2)
                         {
-                            int Pn = CommBaseFunc.BaseFunction.GetPnFromPnByte(pData[iPos], pData[iPos + 1])[0];
+                            int Pn = GetPnFromPnByte(pData[iPos], pData[iPos + 1])[0];
                             iPos += 2;
-                            int Fn = CommBaseFunc.BaseFunction.GetFnFromFnByte(pData[iPos], pData[iPos + 1])[0];
+                            int Fn = GetFnFromFnByte(pData[iPos], pData[iPos + 1])[0];
                             iPos += 2;
                             string itemName = CommBaseFunc.GlbDBAccess.m_acs.GetDataMarkDiscription(infoClass, Fn, Pn);
                             int errorCode = pData[iPos];
@@ -1564,8 +1564,8 @@ namespace DataFrameParse
                                     String strPnFn = "";
                                     if (int.Parse(strByteCount) == 4)
                                     {
-                                        int[] pn = CommBaseFunc.BaseFunction.GetPnFromPnByte(pData[iPos], pData[iPos + 1]);
-                                        int[] fn = CommBaseFunc.BaseFunction.GetFnFromFnByte(pData[iPos + 2], pData[iPos + 3]);
+                                        int[] pn = GetPnFromPnByte(pData[iPos], pData[iPos + 1]);
+                                        int[] fn = GetFnFromFnByte(pData[iPos + 2], pData[iPos + 3]);
                                         strPnFn = " Pn-";
                                         for (int n = 0; n < pn.Length; n++)
                                         {

@@ -913,11 +913,11 @@ namespace DataFrameParse
                         {
                             // The code is two BCD bytes stored low-first, so byte 1 is printed
                             // before byte 0. 34 12 gives "1234".
-                            strValue = strValue + BaseFunction.GetStringFromByte(pData[startIndex + 1]) + BaseFunction.GetStringFromByte(pData[startIndex]) + " \r\n";
+                            strValue = strValue + GetStringFromByte(pData[startIndex + 1]) + GetStringFromByte(pData[startIndex]) + " \r\n";
                         }
                         else if (strSubItemName.IndexOf("地址码") >= 0)
                         {
-                            strValue = strValue + BaseFunction.GetStringFromByte(pData[startIndex + 1]) + BaseFunction.GetStringFromByte(pData[startIndex]) + " \r\n";
+                            strValue = strValue + GetStringFromByte(pData[startIndex + 1]) + GetStringFromByte(pData[startIndex]) + " \r\n";
                         }
                         else
                         {
@@ -931,7 +931,7 @@ namespace DataFrameParse
                             // puts the most significant byte first.
                             for (int i = 1; i <= 8; i++)
                             {
-                                strValue = strValue + BaseFunction.GetStringFromByte(pData[startIndex + 8 - i]);
+                                strValue = strValue + GetStringFromByte(pData[startIndex + 8 - i]);
                             }
                             strValue = strValue + " \r\n";
                         }

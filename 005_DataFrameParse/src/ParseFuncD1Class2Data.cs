@@ -57,7 +57,7 @@ namespace DataFrameParse
                 case "DA":
                     if (ByteCount >= 2)
                     {
-                        Int32[] arrPn = BaseFunction.GetPnFromPnByte(
+                        Int32[] arrPn = GetPnFromPnByte(
                             pData[startIndex], pData[startIndex + 1]);
                         if (arrPn.Length > 0)
                             strVal += arrPn[0].ToString();
