@@ -25,6 +25,13 @@ namespace GWRtuTest.Tests
             return true;
         }
 
+        // 由GWManage.sql重建数据库
+        public static void FreshDatabase()
+        {
+            System.IO.File.Delete("GWManage.mdb");
+            CommBaseFunc.GlbDBAccess.Init();
+        }
+
         public static byte[] Hex(string hex)
         {
             hex = hex.Replace(" ", "");
