@@ -147,6 +147,7 @@ namespace CommProcess
 
 
 
+                lock (ParaMana.DeviceList.SyncRoot)
                 if (ParaMana.DeviceList != null && ParaMana.DeviceList.Count > 0)
                 {
                     // The Hashtable indexer looks up by key, not by position. Key 1 is the ID
@@ -201,7 +202,7 @@ namespace CommProcess
                 }
             }
         }
-        private void SaveDataFrameToLog(byte[] DataFrame, string Hint)
+        public void SaveDataFrameToLog(byte[] DataFrame, string Hint)
         {
             if (GlbData.log != null)
             {
@@ -236,6 +237,8 @@ namespace CommProcess
         {
             // A device disposed during maintenance ends this pass over the list, and the remaining
             // devices wait for the next round.
+            // 界面换设备(LoadDevice)时持同一把锁
+            lock (ParaMana.DeviceList.SyncRoot)
             foreach (System.Collections.DictionaryEntry var in ParaMana.DeviceList)      //对设备的管理；
             {
                 try
@@ -703,6 +706,7 @@ namespace CommProcess
         {
             if (ParaMana == null || ParaMana.DeviceList == null)
                 return;
+            lock (ParaMana.DeviceList.SyncRoot)
             foreach (System.Collections.DictionaryEntry var in ParaMana.DeviceList)      //对设备的管理；
             {
                 // Devices of types 14, 9 and 10 are cast to DevTcpServer, so any device stored
