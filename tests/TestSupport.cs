@@ -42,3 +42,79 @@ namespace GWRtuTest.Tests
         }
     }
 }
+
+namespace GWRtuTest.Tests
+{
+    /// <summary>
+    /// socat造的一对pty：A给被测设备，B由测试当对端
+    /// </summary>
+    sealed class PtyPair : IDisposable
+    {
+        public readonly string A, B;
+        readonly Process socat;
+        System.IO.FileStream peer;
+        readonly List<byte> received = new List<byte>();
+
+        public PtyPair()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gwpty" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            A = dir + "A";
+            B = dir + "B";
+            socat = Process.Start(new ProcessStartInfo("socat",
+                "pty,raw,echo=0,link=" + A + " pty,raw,echo=0,link=" + B) { UseShellExecute = false });
+            Assert.True(TestSupport.WaitFor(() => System.IO.File.Exists(A) && System.IO.File.Exists(B)));
+        }
+
+        // 打开B端并在后台收数
+        public void OpenPeer()
+        {
+            peer = new System.IO.FileStream(B, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite, 1);
+            System.IO.FileStream s = peer;
+            new Thread(() =>
+            {
+                byte[] chunk = new byte[1024];
+                int n;
+                try
+                {
+                    while ((n = s.Read(chunk, 0, chunk.Length)) > 0)
+                        lock (received)
+                            for (int i = 0; i < n; i++) received.Add(chunk[i]);
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Write(byte[] b)
+        {
+            peer.Write(b, 0, b.Length);
+            peer.Flush();
+        }
+
+        public void Write(string text)
+        {
+            Write(System.Text.Encoding.ASCII.GetBytes(text));
+        }
+
+        public byte[] Received
+        {
+            get { lock (received) return received.ToArray(); }
+        }
+
+        public string Text
+        {
+            get { return System.Text.Encoding.ASCII.GetString(Received); }
+        }
+
+        public void Clear()
+        {
+            lock (received) received.Clear();
+        }
+
+        public void Dispose()
+        {
+            if (!socat.HasExited)
+                socat.Kill();
+            socat.WaitForExit();
+        }
+    }
+}
