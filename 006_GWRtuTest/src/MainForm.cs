@@ -94,18 +94,18 @@ namespace GWRtuTest
             dgvPara.AllowUserToAddRows = false;
             dgvPara.DataSource = paraList;
 
-            int y = 8;
-            Place("通道", cbKind, 8, y, 100); Place("地址", tbAddr, 190, y, 130); Place("规约", cbProtocol, 380, y, 90);
-            Place("终端地址", tbTermAddr, 540, y, 90); Place("电话", tbPhone, 680, y, 110);
-            btnOpen.SetBounds(800, y, 80, 23); Controls.Add(btnOpen);
-            y += 30;
-            Place("波特率", tbBaud, 8, y, 60); Place("数据位", tbDataBit, 150, y, 30); Place("校验", cbParity, 230, y, 80);
-            Place("停止位", cbStopBit, 360, y, 50);
-            lblStatus.SetBounds(440, y, 440, 23); Controls.Add(lblStatus);
-            y += 30;
-            Place("命令", cbCommand, 8, y, 420); Place("Pn", tbPn, 490, y, 40); Place("方案", tbPlan, 580, y, 40);
-            btnSave.SetBounds(630, y, 80, 23); Controls.Add(btnSave);
-            btnSend.SetBounds(800, y, 80, 23); Controls.Add(btnSend);
+            int x = 8, y = 8;
+            Place("通道", cbKind, ref x, y, 100); Place("地址", tbAddr, ref x, y, 130); Place("规约", cbProtocol, ref x, y, 80);
+            Place("终端地址", tbTermAddr, ref x, y, 80); Place("电话", tbPhone, ref x, y, 110);
+            btnOpen.SetBounds(810, y, 80, 23); Controls.Add(btnOpen);
+            x = 8; y += 30;
+            Place("波特率", tbBaud, ref x, y, 60); Place("数据位", tbDataBit, ref x, y, 30); Place("校验", cbParity, ref x, y, 80);
+            Place("停止位", cbStopBit, ref x, y, 50);
+            lblStatus.SetBounds(x, y + 4, 880 - x, 23); Controls.Add(lblStatus);
+            x = 8; y += 30;
+            Place("命令", cbCommand, ref x, y, 400); Place("Pn", tbPn, ref x, y, 40); Place("方案", tbPlan, ref x, y, 40);
+            btnSave.SetBounds(x, y, 80, 23); Controls.Add(btnSave);
+            btnSend.SetBounds(810, y, 80, 23); Controls.Add(btnSend);
             y += 30;
             dgvPara.SetBounds(8, y, 884, 180); Controls.Add(dgvPara);
             y += 190;
@@ -122,16 +122,18 @@ namespace GWRtuTest
             timer.Tick += new EventHandler(timer_Tick);
         }
 
-        private void Place(string caption, Control ctrl, int x, int y, int width)
+        // 标签加控件，从左向右排
+        private void Place(string caption, Control ctrl, ref int x, int y, int width)
         {
             Label lbl = new Label();
             lbl.Text = caption;
             lbl.AutoSize = true;
             lbl.Location = new System.Drawing.Point(x, y + 4);
             Controls.Add(lbl);
-            int w = TextRenderer.MeasureText(caption, Font).Width + 4;
-            ctrl.SetBounds(x + w, y, width, 23);
+            x += lbl.PreferredWidth + 2;
+            ctrl.SetBounds(x, y, width, 23);
             Controls.Add(ctrl);
+            x += width + 12;
         }
 
         private void MainForm_Load(object sender, EventArgs e)
