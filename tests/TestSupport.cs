@@ -52,7 +52,7 @@ namespace GWRtuTest.Tests
     {
         public readonly string A, B;
         readonly Process socat;
-        System.IO.FileStream peer;
+        System.IO.FileStream peer, peerOut;
         readonly List<byte> received = new List<byte>();
 
         public PtyPair()
@@ -68,7 +68,8 @@ namespace GWRtuTest.Tests
         // 打开B端并在后台收数
         public void OpenPeer()
         {
-            peer = new System.IO.FileStream(B, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite, 1);
+            peer = new System.IO.FileStream(B, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite, 1);
+            peerOut = new System.IO.FileStream(B, System.IO.FileMode.Open, System.IO.FileAccess.Write, System.IO.FileShare.ReadWrite, 1);
             System.IO.FileStream s = peer;
             new Thread(() =>
             {
@@ -86,8 +87,8 @@ namespace GWRtuTest.Tests
 
         public void Write(byte[] b)
         {
-            peer.Write(b, 0, b.Length);
-            peer.Flush();
+            peerOut.Write(b, 0, b.Length);
+            peerOut.Flush();
         }
 
         public void Write(string text)

@@ -22,7 +22,7 @@ namespace Modem
         }
 
         static readonly SortedDictionary<int, Message> store = new SortedDictionary<int, Message>();
-        static FileStream tty;
+        static FileStream tty, ttyOut;
         static readonly object ioLock = new object();
         static bool echo = true;
         static int messageRef;
@@ -34,7 +34,9 @@ namespace Modem
                 Console.WriteLine("usage: Modem.exe TTY_PATH   (then type SMS-DELIVER PDUs, one a line)");
                 return 1;
             }
-            tty = new FileStream(args[0], FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+            // 读写各用一个流：同一个FileStream在两个线程里同时读写会乱
+            tty = new FileStream(args[0], FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1);
+            ttyOut = new FileStream(args[0], FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1);
             new Thread(Incoming) { IsBackground = true }.Start();
             Console.WriteLine("modem on " + args[0]);
 
@@ -156,8 +158,8 @@ namespace Modem
             byte[] b = Encoding.ASCII.GetBytes(text);
             lock (ioLock)
             {
-                tty.Write(b, 0, b.Length);
-                tty.Flush();
+                ttyOut.Write(b, 0, b.Length);
+                ttyOut.Flush();
             }
         }
     }

@@ -18,7 +18,7 @@ namespace System.IO.Ports
     public class SerialPort
     {
         private readonly string portName;
-        private FileStream stream;
+        private FileStream stream, output;
         private readonly Queue<byte> received = new Queue<byte>();
 
         public int ReadTimeout;
@@ -35,7 +35,9 @@ namespace System.IO.Ports
         {
             if (stream != null)
                 throw new InvalidOperationException("The port is already open.");
-            FileStream s = new FileStream(portName, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+            // 读写各用一个流：同一个FileStream在两个线程里同时读写会乱
+            FileStream s = new FileStream(portName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1);
+            output = new FileStream(portName, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1);
             stream = s;
             Thread reader = new Thread(delegate () { ReadLoop(s); });
             reader.IsBackground = true;
@@ -70,7 +72,10 @@ namespace System.IO.Ports
             FileStream s = stream;
             stream = null;
             if (s != null)
+            {
                 s.Close();
+                output.Close();
+            }
         }
 
         public void DiscardInBuffer()
@@ -113,8 +118,8 @@ namespace System.IO.Ports
         {
             if (stream == null)
                 throw new InvalidOperationException("The port is closed.");
-            stream.Write(buffer, offset, count);
-            stream.Flush();
+            output.Write(buffer, offset, count);
+            output.Flush();
         }
 
         public void Write(string text)

@@ -53,7 +53,7 @@ namespace Terminal
                     using (TcpClient master = listener.AcceptTcpClient())
                     {
                         Console.WriteLine("master connected");
-                        Serve(master.GetStream());
+                        Serve(master.GetStream(), master.GetStream());
                     }
                 }
             }
@@ -72,22 +72,24 @@ namespace Terminal
                             Send(Frame(0xC9, 0x02, (byte)(0x70 | pseq++ & 0x0F), 0x00, 0x00, 0x00, 0x00, 0x04, 0x00));
                         }
                     }) { IsBackground = true }.Start();
-                    Serve(link);
+                    Serve(link, link);
                 }
                 return 0;
             }
-            using (FileStream tty = new FileStream(target, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1))
+            // 读写各用一个流：同一个FileStream在两个线程里同时读写会乱
+            using (FileStream tty = new FileStream(target, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1))
+            using (FileStream ttyOut = new FileStream(target, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1))
             {
                 Console.WriteLine("terminal {0} on {1}", address, target);
-                Serve(tty);
+                Serve(tty, ttyOut);
             }
             return 0;
         }
 
         // 从字节流中取出376.1帧并应答，直到对端关闭
-        static void Serve(Stream s)
+        static void Serve(Stream s, Stream output)
         {
-            link = s;
+            link = output;
             List<byte> buf = new List<byte>();
             byte[] chunk = new byte[1024];
             int n;
