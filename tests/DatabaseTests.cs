@@ -33,7 +33,7 @@ namespace GWRtuTest.Tests
             Assert.Equal("", GlbDBAccess.m_acs.GetDataMarkDiscription("04", 40, 0));
         }
 
-        static byte[] DataUnit(string plan, string info, string cmdType, int fn, string name)
+        internal static byte[] DataUnit(string plan, string info, string cmdType, int fn, string name)
         {
             byte[] frame = new byte[8192];
             int n = MakeFrameFunc.MakeFrame_SetPara(plan, info, cmdType, ref frame, 18, fn, name);
@@ -57,27 +57,6 @@ namespace GWRtuTest.Tests
             Assert.Equal(TestSupport.Hex("01 00 01 00"), DataUnit("", "", "1", 10, "终端电能表/交流采样装置配置参数"));
             // AFN 0C F2 has no data unit
             Assert.Empty(DataUnit("", "", "4", 2, "终端日历时钟"));
-        }
-
-        [Fact]
-        public void KeyCommandUsesTheValueStoredFromTheTerminalsAnswer()
-        {
-            // AFN 06 F7 answer, request type 1: Rand1 and Serial1 are stored for the next F8
-            byte[] answer = TestSupport.Hex("68 00 00 00 00 68 88 01 32 01 00 00 06 60 00 00 40 00 01"
-                + " 88 77 66 55 44 33 22 11  08 07 06 05 04 03 02 01  00 16");
-            int index = 18;
-            string text = ParseFunc.ExplainOneFn(answer, "06", 7, ref index);
-            Assert.Contains("1-主控公钥更新", text);
-            Assert.Equal("1122334455667788", GlbDBAccess.m_acs.GetParaSetData("", "", "15", "8", "Rand1"));
-            byte[] unit = DataUnit("", "", "15", 8, "密钥更新");
-            Assert.Equal(TestSupport.Hex("88 77 66 55 44 33 22 11"), Slice(unit, 1 + 2 + 144, 8));
-        }
-
-        static byte[] Slice(byte[] b, int start, int len)
-        {
-            byte[] r = new byte[len];
-            System.Array.Copy(b, start, r, 0, len);
-            return r;
         }
 
         [Fact]
