@@ -78,6 +78,26 @@ namespace GWRtuTest.Tests
         }
 
         [Fact]
+        public void EditedValuesAreSavedToTheDefaultsOrThePlan()
+        {
+            Choose("04", 1);
+            DefaultParaData heart = form.paraList.First(d => d.ID == "HeartTime");
+            heart.DataValue = "12";
+            form.btnSave.PerformClick();
+            Assert.Equal("12", GlbDBAccess.m_acs.GetParaSetData("", "", "2", "1", "HeartTime"));
+
+            form.tbPlan.Text = "1";
+            Choose("04", 2);
+            Choose("04", 1);
+            heart = form.paraList.First(d => d.ID == "HeartTime");
+            Assert.Equal("15", heart.DataValue);
+            heart.DataValue = "20";
+            form.btnSave.PerformClick();
+            Assert.Equal("20", GlbDBAccess.m_acs.GetParaSetData("1", "0", "2", "1", "HeartTime"));
+            Assert.Equal("12", GlbDBAccess.m_acs.GetParaSetData("", "", "2", "1", "HeartTime"));
+        }
+
+        [Fact]
         public void SetParameterOnTheTcpClientChannelArrivesAndItsConfirmIsExplained()
         {
             TcpListener terminal = new TcpListener(IPAddress.Loopback, 0);

@@ -49,6 +49,19 @@ namespace GWRtuTest.Tests
         }
 
         [Fact]
+        public void ZjFramesArePickedOutForTheZjProtocol()
+        {
+            form.cbKind.SelectedIndex = 2;
+            form.tbAddr.Text = pty.A;
+            form.cbProtocol.SelectedItem = "ZJ";
+            form.btnOpen.PerformClick();
+            Assert.True(TestSupport.WaitFor(() => form.lblStatus.Text.Contains("OK")));
+            // 68 A0..A5 68 C L(2) data CS 16, the checksum over everything before it
+            pty.Write(TestSupport.Hex("01 68 32 01 00 01 00 00 68 81 01 00 5A E0 16"));
+            Assert.True(TestSupport.WaitFor(() => form.tbLog.Text.Contains("接收 68 32 01 00 01 00 00 68 81 01 00 5A E0 16")));
+        }
+
+        [Fact]
         public void SmsChannelSendsTheFrameAsPduAndExplainsAnIncomingOne()
         {
             form.cbKind.SelectedIndex = 3;
