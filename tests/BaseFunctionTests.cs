@@ -1,5 +1,6 @@
 using System;
 using CommBaseFunc;
+using DataFrameParse;
 using Xunit;
 
 namespace GWRtuTest.Tests
@@ -28,6 +29,16 @@ namespace GWRtuTest.Tests
             Assert.Equal("0005", BaseFunction.IntToSpecStr(5, 4, "0"));
             Assert.Equal("FFFF12", BaseFunction.PadStr("12", 6, "F"));
             Assert.Equal("00", BaseFunction.PadStr(null, 2, "0"));
+        }
+
+        [Fact]
+        public void SignedFormatsKeepTheSignInBit7OfTheTopByte()
+        {
+            byte[] f = new byte[3];
+            MakeFrameFunc.MakeUpData(ref f, 0, "-1.5", "GS25", 3);
+            Assert.Equal(TestSupport.Hex("00 15 80"), f);
+            MakeFrameFunc.MakeUpData(ref f, 0, "-12.5", "GS05", 2);
+            Assert.Equal(TestSupport.Hex("25 81"), new byte[] { f[0], f[1] });
         }
 
         [Fact]

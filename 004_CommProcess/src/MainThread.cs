@@ -626,7 +626,7 @@ namespace CommProcess
                 // to the read index is free.
                 if (_rb.RecvIndex > _rb.RecvDealIndex)
                 {
-                    lLen = IDev.ReadDevice(_rb.RecvData, _rb.RecvIndex, _rb.RecvIndex + MAX_BUF_NUM_GW - _rb.RecvDealIndex);
+                    lLen = IDev.ReadDevice(_rb.RecvData, _rb.RecvIndex, MAX_BUF_NUM_GW - _rb.RecvIndex + _rb.RecvDealIndex);
                 }
                 else
                 {

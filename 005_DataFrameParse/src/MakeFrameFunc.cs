@@ -3701,7 +3701,7 @@ namespace DataFrameParse
                
                 Frame[iFrameLength++] = BaseFunction.GetBCDFromByte(v % 100);
                 Frame[iFrameLength++] = BaseFunction.GetBCDFromByte(v / 100 % 100);
-                Frame[iFrameLength++] = BaseFunction.GetBCDFromByte( v/ 10000+n*128);                
+                Frame[iFrameLength++] = (byte)(BaseFunction.GetBCDFromByte(v / 10000) + n * 128);                
             }
             else if (DataFormat == "GS26")
             {
