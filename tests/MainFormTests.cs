@@ -27,8 +27,21 @@ namespace GWRtuTest.Tests
 
         void Choose(string afn, int fn)
         {
-            int i = form.cbCommand.Items.IndexOf(form.cbCommand.Items.Cast<object>().First(o => o.ToString().StartsWith("AFN" + afn + " F" + fn + " ")));
-            form.cbCommand.SelectedIndex = i;
+            TestSupport.Choose(form, afn, fn);
+        }
+
+        // 打开TCP服务器通道，终端连上后用给定地址登录
+        TcpClient OpenServerAndLogIn(string loginAddr)
+        {
+            int port = FreePort();
+            form.cbKind.SelectedIndex = 1;
+            form.tbAddr.Text = port.ToString();
+            form.tbTermAddr.Text = "32010001";
+            form.btnOpen.PerformClick();
+            TcpClient terminal = Connect(port);
+            byte[] login = Uplink(0xC9, loginAddr, 0x02, 0x71, "00 00 01 00");
+            terminal.GetStream().Write(login, 0, login.Length);
+            return terminal;
         }
 
         // 终端一侧：读一帧
@@ -125,16 +138,9 @@ namespace GWRtuTest.Tests
         [Fact]
         public void TerminalLogsInToTheTcpServerChannelAndItsAnswerIsExplained()
         {
-            int port = FreePort();
-            form.cbKind.SelectedIndex = 1;
-            form.tbAddr.Text = port.ToString();
-            form.tbTermAddr.Text = "32010001";
-            form.btnOpen.PerformClick();
-            using (TcpClient terminal = Connect(port))
+            using (TcpClient terminal = OpenServerAndLogIn("32010001"))
             {
                 NetworkStream s = terminal.GetStream();
-                byte[] login = Uplink(0xC9, "32010001", 0x02, 0x71, "00 00 01 00");
-                s.Write(login, 0, login.Length);
                 // AFN 00 F3 confirming the login's DT
                 Assert.Equal(TestSupport.Hex("68 4A 00 4A 00 68 0B 01 32 01 00 00 00 61 00 00 04 00 02 00 00 01 00 00 A7 16"), ReadFrame(s));
 
@@ -151,16 +157,9 @@ namespace GWRtuTest.Tests
         [Fact]
         public void TerminalWithAnotherAddressIsRefused()
         {
-            int port = FreePort();
-            form.cbKind.SelectedIndex = 1;
-            form.tbAddr.Text = port.ToString();
-            form.tbTermAddr.Text = "32010001";
-            form.btnOpen.PerformClick();
-            using (TcpClient terminal = Connect(port))
+            using (TcpClient terminal = OpenServerAndLogIn("32010002"))
             {
                 NetworkStream s = terminal.GetStream();
-                byte[] login = Uplink(0xC9, "32010002", 0x02, 0x71, "00 00 01 00");
-                s.Write(login, 0, login.Length);
                 s.ReadTimeout = 20000;
                 byte[] buf = new byte[64];
                 int n;

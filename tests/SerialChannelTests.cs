@@ -26,17 +26,23 @@ namespace GWRtuTest.Tests
 
         void Choose(string afn, int fn)
         {
-            form.cbCommand.SelectedIndex = form.cbCommand.Items.IndexOf(
-                form.cbCommand.Items.Cast<object>().First(o => o.ToString().StartsWith("AFN" + afn + " F" + fn + " ")));
+            TestSupport.Choose(form, afn, fn);
+        }
+
+        // 在pty的A端打开串口通道
+        void OpenSerial(string protocol)
+        {
+            form.cbKind.SelectedIndex = 2;
+            form.tbAddr.Text = pty.A;
+            form.cbProtocol.SelectedItem = protocol;
+            form.btnOpen.PerformClick();
+            Assert.True(TestSupport.WaitFor(() => form.lblStatus.Text.Contains("OK")));
         }
 
         [Fact]
         public void FrameOnTheSerialLineIsExplainedAndCommandsGoOut()
         {
-            form.cbKind.SelectedIndex = 2;
-            form.tbAddr.Text = pty.A;
-            form.btnOpen.PerformClick();
-            Assert.True(TestSupport.WaitFor(() => form.lblStatus.Text.Contains("OK")));
+            OpenSerial("GW");
 
             // the terminal's side writes an AFN 0C F2 answer
             pty.Write(TestSupport.Hex("68 4A 00 4A 00 68 88 01 32 01 00 02 0C 60 00 00 02 00 30 25 15 13 F2 26 C1 16"));
@@ -51,11 +57,7 @@ namespace GWRtuTest.Tests
         [Fact]
         public void ZjFramesArePickedOutForTheZjProtocol()
         {
-            form.cbKind.SelectedIndex = 2;
-            form.tbAddr.Text = pty.A;
-            form.cbProtocol.SelectedItem = "ZJ";
-            form.btnOpen.PerformClick();
-            Assert.True(TestSupport.WaitFor(() => form.lblStatus.Text.Contains("OK")));
+            OpenSerial("ZJ");
             // 68 A0..A5 68 C L(2) data CS 16, the checksum over everything before it
             pty.Write(TestSupport.Hex("01 68 32 01 00 01 00 00 68 81 01 00 5A E0 16"));
             Assert.True(TestSupport.WaitFor(() => form.tbLog.Text.Contains("接收 68 32 01 00 01 00 00 68 81 01 00 5A E0 16")));

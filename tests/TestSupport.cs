@@ -25,6 +25,14 @@ namespace GWRtuTest.Tests
             return true;
         }
 
+        // 在窗口的命令目录里选AFN和Fn
+        public static void Choose(MainForm form, string afn, int fn)
+        {
+            form.cbCommand.SelectedIndex = form.cbCommand.Items.IndexOf(
+                System.Linq.Enumerable.First(System.Linq.Enumerable.Cast<object>(form.cbCommand.Items),
+                    o => o.ToString().StartsWith("AFN" + afn + " F" + fn + " ")));
+        }
+
         // 由GWManage.sql重建数据库
         public static void FreshDatabase()
         {

@@ -438,23 +438,23 @@ namespace GWRtuTest
             return sb.ToString();
         }
 
+        /// <summary>
+        /// 收到短信(SmThreadProc在界面定时器里调用，故已在界面线程)；内容是十六进制的帧就当收到的帧解释
+        /// </summary>
         private void OnReceiveMessage(string phone, string time, string content)
         {
-            BeginInvoke(new Action(delegate
+            AppendLog(string.Format("短信 {0} {1}：{2}", phone, time, content));
+            byte[] frame = new byte[content.Length / 2];
+            try
             {
-                AppendLog(string.Format("短信 {0} {1}：{2}", phone, time, content));
-                byte[] frame = new byte[content.Length / 2];
-                try
-                {
-                    ParseFunc.HexStringToByteArray(content, frame, 0, frame.Length, false);
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                if (frame.Length >= 20 && frame[0] == 0x68 && frame[5] == 0x68)
-                    AppendLog(ExplainFrame(frame));
-            }));
+                ParseFunc.HexStringToByteArray(content, frame, 0, frame.Length, false);
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            if (frame.Length >= 20 && frame[0] == 0x68 && frame[5] == 0x68)
+                OnRecvData(frame);
         }
         #endregion
 
