@@ -63,13 +63,13 @@ namespace Terminal
                 {
                     link = c.GetStream();
                     Console.WriteLine("terminal {0} connected to 127.0.0.1:{1}", address, target);
-                    Send(Frame(0xC9, 0x02, (byte)(0x70 | pseq++ & 0x0F), 0x00, 0x00, 0x00, 0x00, 0x01, 0x00));
+                    Send(Frame(0xC9, 0x02, (byte)(0x70 | pseq++ & 0x0F), 0x00, 0x00, 0x01, 0x00));
                     new Thread(delegate ()
                     {
                         while (true)
                         {
                             Thread.Sleep(60000);
-                            Send(Frame(0xC9, 0x02, (byte)(0x70 | pseq++ & 0x0F), 0x00, 0x00, 0x00, 0x00, 0x04, 0x00));
+                            Send(Frame(0xC9, 0x02, (byte)(0x70 | pseq++ & 0x0F), 0x00, 0x00, 0x04, 0x00));
                         }
                     }) { IsBackground = true }.Start();
                     Serve(link, link);
