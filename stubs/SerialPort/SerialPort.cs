@@ -4,6 +4,7 @@
 // when bytes arrive. Compiled into CommDevice only where the real one can't serve.
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 
@@ -19,6 +20,7 @@ namespace System.IO.Ports
     {
         private readonly string portName;
         private FileStream stream, output;
+        private Thread reader;
         private readonly Queue<byte> received = new Queue<byte>();
 
         public int ReadTimeout;
@@ -39,19 +41,35 @@ namespace System.IO.Ports
             FileStream s = new FileStream(portName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1);
             output = new FileStream(portName, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1);
             stream = s;
-            Thread reader = new Thread(delegate () { ReadLoop(s); });
+            reader = new Thread(delegate () { ReadLoop(s); });
             reader.IsBackground = true;
             reader.Start();
         }
 
+        [StructLayout(LayoutKind.Sequential)]
+        private struct PollFd
+        {
+            public int fd;
+            public short events, revents;
+        }
+
+        [DllImport("libc")]
+        private static extern int poll([In, Out] PollFd[] fds, UIntPtr nfds, int timeout);
+
+        // 等数据只等100ms，好让Close之后读线程及时结束：关闭文件结束不了阻塞在它上面的read
         private void ReadLoop(FileStream s)
         {
             byte[] chunk = new byte[1024];
+            PollFd[] fds = { new PollFd { fd = (int)s.SafeFileHandle.DangerousGetHandle(), events = 1 } };
             try
             {
                 int n;
-                while ((n = s.Read(chunk, 0, chunk.Length)) > 0 && stream == s)
+                while (stream == s)
                 {
+                    if (poll(fds, (UIntPtr)1, 100) <= 0)
+                        continue;
+                    if ((n = s.Read(chunk, 0, chunk.Length)) <= 0 || stream != s)
+                        break;
                     lock (received)
                     {
                         for (int i = 0; i < n; i++)
@@ -73,6 +91,9 @@ namespace System.IO.Ports
             stream = null;
             if (s != null)
             {
+                // 读线程结束后才关闭描述符，免得它在别人重用的描述符上读
+                if (reader != Thread.CurrentThread)
+                    reader.Join();
                 s.Close();
                 output.Close();
             }
