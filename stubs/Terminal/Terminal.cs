@@ -112,7 +112,7 @@ namespace Terminal
         static void Answer(byte[] f)
         {
             Console.WriteLine("recv " + BitConverter.ToString(f).Replace('-', ' '));
-            if ((f[6] & 0x80) != 0) return;         // 上行帧(如登录确认)不应答
+            if ((f[6] & 0xC0) != 0x40) return;      // 只应答主站的请求帧(DIR 0, PRM 1)，上行帧和主站的确认帧不应答
             byte afn = f[12];
             byte seq = (byte)(0x60 | f[13] & 0x0F);
             int end = f.Length - 2;
