@@ -104,8 +104,8 @@ namespace CommInfo
         /// <returns>读取到的数据</returns>
         public byte[] ReadRecvData(int count)
         {
-            if ((RecvDealIndex + RecvData.Length - RecvIndex) % RecvData.Length < count)
-                throw new ArgumentException("(RecvDealIndex +RecvData.Length- RecvIndex)%RecvData.Length<count");
+            if ((RecvIndex + RecvData.Length - RecvDealIndex) % RecvData.Length < count)
+                throw new ArgumentException("(RecvIndex +RecvData.Length- RecvDealIndex)%RecvData.Length<count");
             byte[] buffer = new byte[count];
             // Unread bytes do not wrap here, so one copy is enough. RecvDealIndex is not advanced;
             // the caller moves it after consuming.
@@ -159,9 +159,10 @@ namespace CommInfo
             {
                 throw new ArgumentException("Argument_InvalidOffLen");
             }
-            // Taken while the written data stays less than RecvSize ahead of the processed index,
-            // so no unread byte is overwritten.
-            if (RecvIndex + count - RecvDealIndex < RecvSize)
+            // Taken while the unread bytes plus the new ones stay less than RecvSize, so no unread
+            // byte is overwritten.
+            int unread = (RecvIndex + RecvSize - RecvDealIndex) % RecvSize;
+            if (unread + count < RecvSize)
             {
                 if (RecvIndex + count < RecvSize)
                 {
@@ -189,9 +190,9 @@ namespace CommInfo
                 }
                 RecvIndex = (RecvIndex + count) % RecvSize;
                 // The data is written anyway, and the processed index jumps forward by
-                // MinimumDiscardData (1024 bytes), giving up the oldest unprocessed bytes to make
-                // room.
-                RecvDealIndex = (RecvDealIndex + CommInfo.RingBuffer.MinimumDiscardData)
+                // MinimumDiscardData (1024 bytes), or past every overwritten byte if that is more,
+                // giving up the oldest unprocessed bytes to make room.
+                RecvDealIndex = (RecvDealIndex + Math.Max(unread + count - RecvSize + 1, CommInfo.RingBuffer.MinimumDiscardData))
                     % RecvSize;
             }
             return count;

@@ -621,16 +621,17 @@ namespace CommProcess
 
             if (IDev != null)
             {
-                // The third argument is the free room. With the write index ahead, free space is
-                // 10240 − (write − read): write 300 and read 100 give 10040. Otherwise the gap up
-                // to the read index is free.
-                if (_rb.RecvIndex > _rb.RecvDealIndex)
+                // The third argument is the free room, one byte less than the gap so that a full
+                // ring never looks empty. With the write index ahead or equal, free space is
+                // 10240 − (write − read) − 1: write 300 and read 100 give 10039. Otherwise the gap
+                // up to the read index, less one, is free.
+                if (_rb.RecvIndex >= _rb.RecvDealIndex)
                 {
-                    lLen = IDev.ReadDevice(_rb.RecvData, _rb.RecvIndex, MAX_BUF_NUM_GW - _rb.RecvIndex + _rb.RecvDealIndex);
+                    lLen = IDev.ReadDevice(_rb.RecvData, _rb.RecvIndex, MAX_BUF_NUM_GW - _rb.RecvIndex + _rb.RecvDealIndex - 1);
                 }
                 else
                 {
-                    lLen = IDev.ReadDevice(_rb.RecvData, _rb.RecvIndex, _rb.RecvDealIndex - _rb.RecvIndex);
+                    lLen = IDev.ReadDevice(_rb.RecvData, _rb.RecvIndex, _rb.RecvDealIndex - _rb.RecvIndex - 1);
                 }
 
                 if (lLen > 0)
@@ -683,7 +684,8 @@ namespace CommProcess
         }
         public void Dispose()
         {
-            workThread.Abort();
+            if (workThread != null)
+                workThread.Abort();
             ParaMana.Dispose();
             if (GlbData.log != null)
             {
