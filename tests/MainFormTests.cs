@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using CommBaseFunc;
+using CommDevice;
 using CommInfo;
 using Xunit;
 
@@ -33,7 +34,7 @@ namespace GWRtuTest.Tests
         // 打开TCP服务器通道，终端连上后用给定地址登录
         TcpClient OpenServerAndLogIn(string loginAddr)
         {
-            int port = FreePort();
+            int port = TestSupport.FreePort();
             form.cbKind.SelectedIndex = 1;
             form.tbAddr.Text = port.ToString();
             form.tbTermAddr.Text = "32010001";
@@ -195,13 +196,49 @@ namespace GWRtuTest.Tests
             Assert.Equal(20, f.Length);
         }
 
-        static int FreePort()
+        [Fact]
+        public void TcpServerListensAgainWhenItIsOpenedAfterClosing()
         {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
+            int port = TestSupport.FreePort();
+            InfoDevice info = new InfoDevice();
+            info._Com_Net = 1;
+            info._DeviceType = 9;
+            info._DeviceAddr = port.ToString();
+            DevTcpServer server = new DevTcpServer(info);
+            server.MaintainDevice();
+            Connect(port).Close();
+            server.CloseDevice();
+
+            server.MaintainDevice();
+            Assert.Equal(DeviceStatus.Writting, server.GetDeviceStatus());
+            Connect(port).Close();
+            server.CloseDevice();
+        }
+
+        [Fact]
+        public void TcpClientConnectsAgainAfterTheTerminalResetTheConnection()
+        {
+            TcpListener terminal = new TcpListener(IPAddress.Loopback, 0);
+            terminal.Start();
+            InfoDevice info = new InfoDevice();
+            info._Com_Net = 1;
+            info._DeviceType = 1;
+            info._DeviceAddr = "127.0.0.1:" + ((IPEndPoint)terminal.LocalEndpoint).Port;
+            DevTcpClient dev = new DevTcpClient(info);
+            dev.MaintainDevice();
+            Socket peer = terminal.AcceptSocket();
+            Assert.True(TestSupport.WaitFor(() => dev.GetDeviceStatus() == DeviceStatus.OK));
+            peer.LingerState = new LingerOption(true, 0);
+            peer.Close();
+
+            Assert.True(TestSupport.WaitFor(() =>
+            {
+                dev.MaintainDevice();
+                return terminal.Pending();
+            }));
+            terminal.AcceptSocket().Close();
+            dev.CloseDevice();
+            terminal.Stop();
         }
 
         static TcpClient Connect(int port)

@@ -64,6 +64,60 @@ namespace GWRtuTest.Tests
         }
 
         [Fact]
+        public void SerialChannelKeepsTheNewestBytesWhenItsBufferOverruns()
+        {
+            CommInfo.InfoDevice info = new CommInfo.InfoDevice();
+            info._DeviceType = 1;
+            info._DeviceAddr = pty.A;
+            info._BaudRate = 9600;
+            info._DataBit = 8;
+            Dev232 dev = new Dev232(info);
+            dev.MaintainDevice();
+            Assert.Equal(CommInfo.DeviceStatus.OK, dev.GetDeviceStatus());
+            byte[] stream = new byte[20000];
+            for (int i = 0; i < stream.Length; i++)
+                stream[i] = (byte)(i % 251);
+            byte[] buf = new byte[10240];
+
+            pty.Write(MainThreadTests.Slice(stream, 0, 9000));
+            int n = 0;
+            Assert.True(TestSupport.WaitFor(() => (n += dev.ReadDevice(buf, n, 8000 - n)) == 8000));
+            TestSupport.WaitFor(() => false, 500);
+            // the write index wraps behind the read index, then the data overruns what is unread
+            pty.Write(MainThreadTests.Slice(stream, 9000, 3000));
+            TestSupport.WaitFor(() => false, 500);
+            pty.Write(MainThreadTests.Slice(stream, 12000, 8000));
+            TestSupport.WaitFor(() => false, 500);
+
+            n = dev.ReadDevice(buf, 0, 0);
+            Assert.True(n >= 9000, n.ToString());
+            Assert.Equal(MainThreadTests.Slice(stream, 20000 - n, n), MainThreadTests.Slice(buf, 0, n));
+            dev.CloseDevice();
+        }
+
+        [Fact]
+        public void SmsModemIsTriedAgainAfterItFailedToOpen()
+        {
+            int port = TestSupport.FreePort();
+            CommInfo.InfoDevice info = new CommInfo.InfoDevice();
+            info._Com_Net = 1;
+            info._DeviceType = 8;
+            info._DeviceAddr = "127.0.0.1:" + port;
+            DevSMS sms = new DevSMS(info);
+            for (int i = 0; i < 4; i++)
+                sms.MaintainDevice();
+            Assert.Equal(CommInfo.DeviceStatus.DEV_ERROR_STATUS, sms.GetDeviceStatus());
+
+            System.Net.Sockets.TcpListener modem = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, port);
+            modem.Start();
+            for (int i = 0; i < 5 && !modem.Pending(); i++)
+                sms.MaintainDevice();
+            Assert.True(modem.Pending());
+            sms.CloseDevice();
+            modem.Stop();
+        }
+
+        [Fact]
         public void SmsChannelSendsTheFrameAsPduAndExplainsAnIncomingOne()
         {
             form.cbKind.SelectedIndex = 3;

@@ -40,6 +40,15 @@ namespace GWRtuTest.Tests
             CommBaseFunc.GlbDBAccess.Init();
         }
 
+        public static int FreePort()
+        {
+            System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
         public static byte[] Hex(string hex)
         {
             hex = hex.Replace(" ", "");

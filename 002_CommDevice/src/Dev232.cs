@@ -14,8 +14,8 @@ namespace CommDevice
         //缓冲区的大小
         const int DefaultCapacity = 10240;
         /// <summary>
-        /// When a write would overrun unread data, the read index is pushed forward by this many
-        /// bytes, dropping the oldest received data so the ring keeps working.
+        /// When a write would overrun unread data, the read index is pushed forward by at least
+        /// this many bytes, dropping the oldest received data so the ring keeps working.
         /// </summary>
         const int _MinimumDiscardByte = 1024;
         //串口 
@@ -190,6 +190,8 @@ namespace CommDevice
         /// <returns>实际读取到的字节数，如果串口不可用则返回－1</returns>
         public int ReadDevice(byte[] buffer, int offset, int count)
         {
+            // 与串口事件线程的WriteBuf持同一把锁
+            lock (RecvBuffer)
             try
             {
                 int num = 0;
@@ -401,6 +403,7 @@ namespace CommDevice
         /// <returns>成功返回实际写入数据长度，失败返回0</returns>
         private int WriteBuf(ref byte[] buffer, int offset, int count)
         {
+            lock (RecvBuffer)
             try
             {
                 if (buffer == null)
@@ -424,7 +427,8 @@ namespace CommDevice
                 }
 
                 //顺序写
-                if (RecvIndex + count - RecvDealIndex < DefaultCapacity )  //余量足够
+                int unread = (RecvIndex + DefaultCapacity - RecvDealIndex) % DefaultCapacity;
+                if (unread + count < DefaultCapacity )  //余量足够
                 {
                     if(RecvIndex + count < DefaultCapacity)  //不用换头
                         Buffer.BlockCopy(buffer, offset, RecvBuffer, RecvIndex, count);
@@ -447,9 +451,9 @@ namespace CommDevice
                         Buffer.BlockCopy(buffer, offset + (DefaultCapacity - RecvIndex), RecvBuffer, 0, count - (DefaultCapacity - RecvIndex));  //再拷贝缓冲区头到余下长度                       
                     }
                     RecvIndex = (RecvIndex + count) % DefaultCapacity;
-                    // Only _MinimumDiscardByte bytes of unread data are skipped, whatever the size
-                    // of the overrun.
-                    RecvDealIndex = (RecvDealIndex + _MinimumDiscardByte) % DefaultCapacity;
+                    // _MinimumDiscardByte bytes of unread data are skipped, or every overwritten
+                    // byte if the overrun is larger.
+                    RecvDealIndex = (RecvDealIndex + Math.Max(unread + count - DefaultCapacity + 1, _MinimumDiscardByte)) % DefaultCapacity;
                 }
                 return count;
             }

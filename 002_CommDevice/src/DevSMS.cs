@@ -73,7 +73,7 @@ namespace CommDevice
             {
                 int port;
                 // _DeviceAddr is either "ip:port" or a bare port number. A bare port connects to
-                // the first address of the local host.
+                // the first IPv4 address of the local host.
                 int nPos = deviceinfo._DeviceAddr.IndexOf(":");
                 IPAddress ip;
                 if (nPos != -1)
@@ -85,9 +85,9 @@ namespace CommDevice
                 else
                 {
                     port = Convert.ToInt32(deviceinfo._DeviceAddr);
-                    // AddressList[0] can be an IPv6 address, but OpenDevice always creates an
-                    // InterNetwork socket.
-                    ip = Dns.GetHostEntry(Dns.GetHostName()).AddressList[0];
+                    // The first IPv4 address, since OpenDevice always creates an InterNetwork
+                    // socket.
+                    ip = Array.Find(Dns.GetHostEntry(Dns.GetHostName()).AddressList, a => a.AddressFamily == AddressFamily.InterNetwork);
                 }
                 iep = new IPEndPoint(ip, port);
             }
@@ -251,6 +251,9 @@ namespace CommDevice
             }
             catch (Exception)
             {
+                // A socket whose connect failed is released; the next attempt makes a new one.
+                if (client != null)
+                    client.Close();
                 return Opened;
             }
 
@@ -319,15 +322,29 @@ namespace CommDevice
                 if (Opened)
                 {
                     ListenPortStop();
+                    // A lost port or a reset connection makes discarding or shutdown throw; the port
+                    // or socket is closed all the same.
                     if (deviceinfo._Com_Net == 0)
                     {
-                        s_port.DiscardOutBuffer();
-                        s_port.DiscardInBuffer();
+                        try
+                        {
+                            s_port.DiscardOutBuffer();
+                            s_port.DiscardInBuffer();
+                        }
+                        catch (Exception)
+                        {
+                        }
                         s_port.Close();
                     }
                     else
                     {
-                        client.Shutdown(SocketShutdown.Both);
+                        try
+                        {
+                            client.Shutdown(SocketShutdown.Both);
+                        }
+                        catch (SocketException)
+                        {
+                        }
                         client.Close();
                     }
 
@@ -497,6 +514,7 @@ namespace CommDevice
                 {
                     RequestStatus = SMSDevStatus.Opened;
                     CloseDevice();
+                    DevStatus = SMSDevStatus.Close;
                     count = 0;
                 }
                 return;
@@ -896,8 +914,8 @@ namespace CommDevice
                     RcvBuf[m_RcvDealIndex] == 'a' && RcvBuf[(m_RcvDealIndex + 1) % DefaultCapacity] == 't')
                 {
 
-                    // Copies everything from the parse position up to the write position, plus one
-                    // extra slot (see GetSubBytes).
+                    // Copies everything from the parse position up to the write position (see
+                    // GetSubBytes).
                     strResponse = GetSubBytes(RcvBuf, m_RcvDealIndex, m_RcvIndex, DefaultCapacity);
                     string upstrResponse = strResponse.ToUpper();
                     // Only the first 20 characters are searched for the echoed command, so a match
@@ -1022,6 +1040,7 @@ namespace CommDevice
                                 break;
                             }
                         }
+                        if (point == 0) return nResult;
                         // The state is forced to idle, so the next tick reads the queued index.
                         state = nState.stBeginRest;
 
@@ -1261,13 +1280,13 @@ namespace CommDevice
 
 
         /// <summary>
-        /// Builds a string from ring slots Begin through End inclusive, so the char at End is
-        /// included. When Begin == End+1 the result is empty, because len is (length)%length = 0.
+        /// Builds a string from ring slots Begin up to End, the write position, so the char at End
+        /// is not included. When Begin == End the result is empty.
         /// </summary>
         private string GetSubBytes(byte[] array, int Begin, int End, int length)
         {
             StringBuilder sb = new StringBuilder();
-            int len = (End - Begin + 1 + length) % length;
+            int len = (End - Begin + length) % length;
             for (int i = 0; i < len; i++)
                 sb.Append((Char)array[(Begin + i) % length]);
             return sb.ToString();

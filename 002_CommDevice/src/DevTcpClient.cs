@@ -310,14 +310,14 @@ namespace CommDevice
                     if (strIP.Contains("."))
                        ipAddress = IPAddress.Parse(strIP);
                     else
-                       ipAddress = Dns.GetHostEntry(strIP).AddressList[0];
+                       ipAddress = Array.Find(Dns.GetHostEntry(strIP).AddressList, a => a.AddressFamily == AddressFamily.InterNetwork);
 
                     nPort = Convert.ToInt32(deviceinfo._DeviceAddr.Substring(nIndex+1));
                 }
                 else//Port
                 {
                     nPort = Convert.ToInt32(deviceinfo._DeviceAddr);
-                    ipAddress = Dns.GetHostEntry(Dns.GetHostName()).AddressList[0];     
+                    ipAddress = Array.Find(Dns.GetHostEntry(Dns.GetHostName()).AddressList, a => a.AddressFamily == AddressFamily.InterNetwork);
                 }
             }
             catch (System.Exception e)
@@ -587,7 +587,9 @@ namespace CommDevice
                 }
                 else
                 {
-                    throw se;
+                    Logger.WriteLine(se.TargetSite + " : " + se.Message);
+                    DevStatus = DeviceStatus.Query;
+                    CloseDevice();
                 }
 			}
 			catch (System.Exception e)
@@ -611,7 +613,16 @@ namespace CommDevice
                         return;
                     }
                     if (Opened)
-                        this.ClientSock.Shutdown(SocketShutdown.Both);
+                    {
+                        try
+                        {
+                            this.ClientSock.Shutdown(SocketShutdown.Both);
+                        }
+                        catch (SocketException ex)
+                        {
+                            Logger.WriteLine(ex.TargetSite + " : " + ex.Message);
+                        }
+                    }
 
                     this.ClientSock.Close();
 
@@ -727,9 +738,12 @@ namespace CommDevice
                 lock (mSendLock)
                 {
                     if (this.ClientSock != null && (this.DevStatus == DeviceStatus.Running || this.DevStatus == DeviceStatus.Startup))
+                    {
                         this.ClientSock.BeginSend(buffer, offset, count, SocketFlags.None, new AsyncCallback(SendDataEnd), this.ClientSock);
+                        return count;
+                    }
 
-                    return count;
+                    return 0;
                 }
 			}
 			catch (Exception e)
@@ -918,7 +932,7 @@ namespace CommDevice
                     m_nDealZhgPtr = (m_nDealZhgPtr + 1) % DevTcpClient.DefaultDevCapacity;
                     continue;
                 }
-                if ((m_nDealZhgPtr + nHeartFrmLen - m_DevRecvIndex) % DevTcpClient.DefaultDevCapacity > 13)
+                if ((m_DevRecvIndex - m_nDealZhgPtr + DevTcpClient.DefaultDevCapacity) % DevTcpClient.DefaultDevCapacity < nHeartFrmLen + 13)
                 {
                     //Data frame is insufficient
                     break;
@@ -1031,7 +1045,7 @@ namespace CommDevice
 
             while ((m_DevRecvIndex - m_nDealGWPtr + DevTcpClient.DefaultDevCapacity) % DevTcpClient.DefaultDevCapacity >= 20)
             {
-                if (DevRecvBuf[m_nDealGWPtr % DevTcpClient.DefaultDevCapacity] != 0x68 && DevRecvBuf[(m_nDealGWPtr + 5) % DevTcpClient.DefaultDevCapacity] != 0x68)
+                if (DevRecvBuf[m_nDealGWPtr % DevTcpClient.DefaultDevCapacity] != 0x68 || DevRecvBuf[(m_nDealGWPtr + 5) % DevTcpClient.DefaultDevCapacity] != 0x68)
                 {
                     m_nDealGWPtr = (m_nDealGWPtr + 1) % DevTcpClient.DefaultDevCapacity;
                     continue;
@@ -1043,10 +1057,10 @@ namespace CommDevice
                     m_nDealGWPtr = (m_nDealGWPtr + 1) % DevTcpClient.DefaultDevCapacity;
                     continue;
                 }
-                if ((m_DevRecvIndex - (m_nDealGWPtr + nHeartFrmLen)) % DevTcpClient.DefaultDevCapacity < 8)
+                if ((m_DevRecvIndex - m_nDealGWPtr + DevTcpClient.DefaultDevCapacity) % DevTcpClient.DefaultDevCapacity < nHeartFrmLen + 8)
                 {
-                    m_nDealGWPtr = (m_nDealGWPtr + 1) % DevTcpClient.DefaultDevCapacity;
-                    continue;
+                    //Data frame is insufficient
+                    break;
                 }
 
                 if (DevRecvBuf[(m_nDealGWPtr + 12) % DevTcpClient.DefaultDevCapacity] != 0x02)// band heart frame identifier
@@ -1130,7 +1144,7 @@ namespace CommDevice
                     //only answer requested for band heart frame
                     bSendFrm = true;
 
-                    SendFrmData[13] = (byte)(HeartFrmData[13] & 0x0F + SendFrmData[13]);
+                    SendFrmData[13] = (byte)((HeartFrmData[13] & 0x0F) + SendFrmData[13]);
                     wCrc16Check = BaseFunction.CheckSum(SendFrmData, 6, SendFrmData.Length - 2 - 6);
                     SendFrmData[SendFrmData.Length - 2] = (byte)(wCrc16Check & 0xff);
 

@@ -47,7 +47,7 @@ namespace CommDevice
 		{
 			get
 			{
-				return ClientList.Count;
+				return ClientList == null ? 0 : ClientList.Count;
 			}
 		}
         /// <summary>
@@ -248,6 +248,7 @@ namespace CommDevice
 				}
 				//关闭监听通道
 					SvrSock.Close();
+					SvrSock = null;
 					Opened = false;
 				DevStatus = DeviceStatus.Connecting;
 					//关闭所有客户端
@@ -344,10 +345,13 @@ namespace CommDevice
 				if(IfClientSvr)		//客户机
 				{	
 					bool bFind = true;
+					ChannelIdentity firstChannel = null;
 					// Each new connection takes the first channel with no device; when all are
-					// taken the block below replaces the device of the channel keyed 0.
+					// taken the block below replaces the device of the first channel listed.
 					foreach(ChannelIdentity channelInfo in channelInfoList.Values)
 					{
+						if(firstChannel == null)
+							firstChannel = channelInfo;
 						if(channelInfo.Device == null)
 						{
 							channelInfo.Device = ClientSocket;
@@ -358,9 +362,9 @@ namespace CommDevice
 					}
 					if(bFind)
 					{
-						((ChannelIdentity)channelInfoList[0]).Device.CloseDevice();
-						((ChannelIdentity)channelInfoList[0]).Device = ClientSocket;
-						ClientSocket.m_sRemoteTerminalAddr = ((ChannelIdentity)channelInfoList[0]).IdentityCode;
+						firstChannel.Device.CloseDevice();
+						firstChannel.Device = ClientSocket;
+						ClientSocket.m_sRemoteTerminalAddr = firstChannel.IdentityCode;
 					}
 				}
 				//开始接收
