@@ -60,6 +60,15 @@ namespace GWRtuTest.Tests
         }
 
         [Fact]
+        public void FixedLengthUnitsKeepTheirLength()
+        {
+            // AFN 04 F241 search times: two 2-byte fields
+            Assert.Equal(TestSupport.Hex("00 00 00 00"), DataUnit("", "", "2", 241, "搜表时间设置"));
+            // AFN 04 F36 for plan 1, which holds no MonthMax
+            Assert.Equal(TestSupport.Hex("00 00 00 00"), DataUnit("1", "0", "2", 36, "终端上行通信流量门限设置"));
+        }
+
+        [Fact]
         public void TableDrivenAnswerIsExplainedByItsRules()
         {
             // AFN 0A F1 answer: RTS 5, delay 0, timeout 30 s with 3 retries, CON 01, heartbeat 5

@@ -1020,9 +1020,9 @@ namespace DataFrameParse
 
             string strMonthMax = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "36", "MonthMax");
             if (strMonthMax == "")
-                strMonthMax = "";
+                strMonthMax = "00000000";
 
-            // This always reads 8 hex characters. An empty MonthMax makes Substring throw.
+            // This always reads 8 hex characters.
             for (int i = 0; i < 4; i++)
             {
                 Frame[iFrameLength++] = BaseFunction.GetByteFromstrHex(strMonthMax.Substring(2 * i, 2)); 
@@ -2228,9 +2228,7 @@ namespace DataFrameParse
             MakeUpData(ref Frame, iFrameLength, strStartSearch, "BIN", 2);
             iFrameLength = iFrameLength + 2;
 
-            // Encodes 2 bytes at iFrameLength and advances by one, then by two more. The section
-            // length is 5, and its last byte is never written here.
-            MakeUpData(ref Frame, iFrameLength++, strReadMeterNo, "BIN", 2);
+            MakeUpData(ref Frame, iFrameLength, strReadMeterNo, "BIN", 2);
             iFrameLength = iFrameLength + 2;
 
             return iFrameLength - startIndex;
@@ -2572,8 +2570,7 @@ namespace DataFrameParse
                         strTemp = GlbDBAccess.m_acs.GetParaSetData("", "", "15", "6", "Sign1");
                     else
                         strTemp = GlbDBAccess.m_acs.GetParaSetData("", "", "15", "6", "Sign2");
-                    // Eight bytes are converted but the index advances by 128.
-                    ParseFunc.HexStringToByteArray(strTemp, Frame, iFrameLength, 8, true);
+                    ParseFunc.HexStringToByteArray(strTemp, Frame, iFrameLength, 128, true);
                     iFrameLength += 128;
                     break;
 

@@ -1333,7 +1333,7 @@ namespace DataFrameParse
                                     retValue += "本终端已收到传输文件的所有数据段.";
                                 else
                                 {
-                                    // A byte of 0 or 1 gets a one-line summary. Any other value is
+                                    // A byte of 0 or 0xFF gets a one-line summary. Any other value is
                                     // expanded bit by bit, where a set bit j-1 of byte i marks
                                     // segment 8i + j as not yet received.
                                     for (i = 0; i < 128; i++)
@@ -1345,7 +1345,7 @@ namespace DataFrameParse
                                             // "00000101".
                                             retValue += Convert.ToString(pData[startIndex + i], 2).PadLeft(8, '0') + "从第" + (i * 8).ToString() + "段到第" + ((i + 1) * 8).ToString() + "都已收到\n";
                                         }
-                                        else if (pData[startIndex + i] == 1)
+                                        else if (pData[startIndex + i] == 0xFF)
                                         {
                                             retValue += Convert.ToString(pData[startIndex + i], 2).PadLeft(8, '0') + "从第" + (i * 8).ToString() + "段到第" + ((i + 1) * 8).ToString() + "都没收到\n";
                                         }
@@ -2107,12 +2107,12 @@ namespace DataFrameParse
                                 if ((pData[startIndex] & 128) > 0)
                                 {
                                     retValue += "谐波电流越限事件: ";
-                                    xbmc = new string[] { "Uab/Ua", "Ub", "Ucb/Uc" };
+                                    xbmc = new string[] { "Iab/Ia", "Ib", "Icb/Ic" };
                                 }
                                 else
                                 {
                                     retValue += "谐波电压越限事件: ";
-                                    xbmc = new string[] { "Iab/Ia", "Ib", "Icb/Ic" };
+                                    xbmc = new string[] { "Uab/Ua", "Ub", "Ucb/Uc" };
                                 }
                                 for (int i = 0; i < 3; i++)
                                 {
@@ -2127,7 +2127,7 @@ namespace DataFrameParse
                                 }
                                 else
                                 {
-                                    retValue += " 发生异常 \r\n";
+                                    retValue += ycxb.TrimEnd('、') + " 发生异常 \r\n";
                                 }
                             }
                             else if (strSubItemName.IndexOf("谐波越限标志") >= 0)

@@ -860,7 +860,7 @@ namespace DataFrameParse
                                 currItemData = ExplainData(pData, strAFN, iFn, subItemName, dataFormat, iPos, iByteCount);
                                 int flag = int.Parse(currItemData) & 0x4000;
                                 int nTermnalCount = int.Parse(currItemData) & 0x000F;
-                                stringBuilder.Append(string.Format("级联/被级联标志: {0}\r\n", flag));
+                                stringBuilder.Append(string.Format("级联/被级联标志: {0}\r\n", flag >> 14));
                                 stringBuilder.Append(string.Format("对应的被级联/级联的终端个数: {0}\r\n", nTermnalCount));
 
                                 iPos += iByteCount;
@@ -1303,7 +1303,7 @@ namespace DataFrameParse
 
                             int count1 = int.Parse(currItemData);
                             iRow = iRow + 1;
-                            for (int j = 0; j <= count1; j++)//循环次数
+                            for (int j = 0; j < count1; j++)//循环次数
                             {
                                 for (int m = iRow; m < dt.Rows.Count; m++)//要解析的数据单元，需要循环的显示名称
                                 {
@@ -1331,7 +1331,7 @@ namespace DataFrameParse
 
                             int cycleTimes3 = int.Parse(currItemData);
                             iRow = iRow + 1;
-                            for (int j = 0; j <= cycleTimes3; j++)//循环次数
+                            for (int j = 0; j < cycleTimes3; j++)//循环次数
                             {
                                 for (int m = iRow; m < dt.Rows.Count; m++)//要解析的数据单元，需要循环的显示名称
                                 {
@@ -1383,11 +1383,11 @@ namespace DataFrameParse
                                         break;
                                     case 0xFE:
                                         stringBuilder.Append("冻结密度:5分\r\n");
-                                        iReadNum = 1;
+                                        iReadNum = 12;
                                         break;
                                     case 0xFF:
                                         stringBuilder.Append("冻结密度:1分\r\n");
-                                        iReadNum = 1;
+                                        iReadNum = 60;
                                         break;
                                 }
                                 stringBuilder.Append(string.Format("上一整点的小时时间:{0}\r\n", iStartHour));
@@ -1450,7 +1450,7 @@ namespace DataFrameParse
                                 dataFormat = dt.Rows[iRow]["DataFormat"].ToString().Trim();
                                 calcMark = dt.Rows[iRow]["CalcMark"].ToString().Trim();
                                 dataUnit = dt.Rows[iRow]["DataUnit"].ToString().Trim();
-                                stringBuilder.Append(string.Format("{2}:{0} {1}\r\n", ByteArrayToHexStringX(pData, iPos, int.Parse(currItemData)), dataUnit, subItemName));
+                                stringBuilder.Append(string.Format("{2}:{0} {1}\r\n", ByteArrayToHexStringX(pData, iPos, int.Parse(currItemData) - 2), dataUnit, subItemName));
 
                                 iPos += int.Parse(currItemData) - 2;
                             }
@@ -1646,7 +1646,7 @@ namespace DataFrameParse
                             //支持的用户大类配置
                             if (strAFN == "09" && (iFn == 6 || iFn == 7) && subItemName.IndexOf("支持的用户大类号标志(flag)") >= 0)
                             {
-                                int iTempValue = pData[iPos];           //切换点
+                                int iTempValue = pData[iPos] + pData[iPos + 1] * 256;           //切换点
                                 iPos = iPos + iByteCount;
 
                                 int[] iCurrQvalue = new int[16];//存放标志位为1的用户号

@@ -1,6 +1,7 @@
 using System;
 using CommBaseFunc;
 using CommInfo;
+using System.Globalization;
 
 namespace DataFrameParse {
     public partial class ParseFunc {
@@ -100,9 +101,10 @@ namespace DataFrameParse {
             //添加小数点
             if (DecCount > 0) {
                 // Parsing and reformatting drops leading and trailing zeros, so "1.50" comes back
-                // as "1.5". Both parse and format follow the current culture's decimal separator.
+                // as "1.5". Both parse and format use the period, whatever the current culture, and
+                // the format keeps every decimal without exponent notation.
                 strTempResult = double.Parse( strTempResult.Substring(0, strTempLen -DecCount) + 
-                    "." + strTempResult.Substring(strTempLen-DecCount, DecCount)).ToString();
+                    "." + strTempResult.Substring(strTempLen-DecCount, DecCount), CultureInfo.InvariantCulture).ToString("0." + new string('#', DecCount), CultureInfo.InvariantCulture);
             } else {
                 strTempResult = int.Parse(strTempResult).ToString();
             }

@@ -86,9 +86,10 @@ namespace DataFrameParse
                     for (i = 0; i < ByteCount; i++)
                         strVal =
                             BaseFunction.GetByteFromBCD(pData[startIndex + i]).ToString("D02") + strVal;
-                    // Leading zeros are trimmed, so an all-zero field gives an empty string rather
-                    // than "0".
+                    // Leading zeros are trimmed, and an all-zero field gives "0".
                     strVal = strVal.TrimStart('0');
+                    if (strVal == "")
+                        strVal = "0";
                     break;
                 case  "GS01" : /*YYMMDDhhmmss*/                    
                     if (ByteCount != 6)
