@@ -220,12 +220,7 @@ namespace GWRtuTest.Tests
         {
             TcpListener terminal = new TcpListener(IPAddress.Loopback, 0);
             terminal.Start();
-            InfoDevice info = new InfoDevice();
-            info._Com_Net = 1;
-            info._DeviceType = 1;
-            info._DeviceAddr = "127.0.0.1:" + ((IPEndPoint)terminal.LocalEndpoint).Port;
-            DevTcpClient dev = new DevTcpClient(info);
-            dev.MaintainDevice();
+            DevTcpClient dev = TestSupport.TcpClientTo(terminal);
             Socket peer = terminal.AcceptSocket();
             Assert.True(TestSupport.WaitFor(() => dev.GetDeviceStatus() == DeviceStatus.OK));
             peer.LingerState = new LingerOption(true, 0);

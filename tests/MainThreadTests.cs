@@ -21,11 +21,8 @@ namespace GWRtuTest.Tests
             List<byte[]> got = new List<byte[]>();
             TcpListener terminal = new TcpListener(IPAddress.Loopback, 0);
             terminal.Start();
-            using (Form form = new Form())
+            using (Form form = TestSupport.ReceiveInto(got))
             {
-                IntPtr handle = form.Handle;
-                MainThread.m_sender = form;
-                MainThread.RecvValidDataEvent = new Action<byte[]>(f => got.Add(f));
                 MainThread mt = new MainThread();
                 Assert.True(TestSupport.WaitFor(() => mt.ParaMana != null && mt.ParaMana.DeviceList != null));
                 long logStart = new FileInfo("DataLog.txt").Length;
@@ -69,20 +66,12 @@ namespace GWRtuTest.Tests
             List<byte[]> got = new List<byte[]>();
             TcpListener terminal = new TcpListener(IPAddress.Loopback, 0);
             terminal.Start();
-            using (Form form = new Form())
+            using (Form form = TestSupport.ReceiveInto(got))
             {
-                IntPtr handle = form.Handle;
-                MainThread.m_sender = form;
-                MainThread.RecvValidDataEvent = new Action<byte[]>(f => got.Add(f));
                 ParaManage pm = new ParaManage();
                 pm.InitPara();
                 MainThread mt = new MainThread(pm);
-                InfoDevice info = new InfoDevice();
-                info._Com_Net = 1;
-                info._DeviceType = 1;
-                info._DeviceAddr = "127.0.0.1:" + ((IPEndPoint)terminal.LocalEndpoint).Port;
-                DevTcpClient dev = new DevTcpClient(info);
-                dev.MaintainDevice();
+                DevTcpClient dev = TestSupport.TcpClientTo(terminal);
                 using (TcpClient peer = terminal.AcceptTcpClient())
                 {
                     Assert.True(TestSupport.WaitFor(() => dev.GetDeviceStatus() == DeviceStatus.OK));

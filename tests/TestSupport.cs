@@ -40,6 +40,28 @@ namespace GWRtuTest.Tests
             CommBaseFunc.GlbDBAccess.Init();
         }
 
+        // MainThread把收到的帧交给这个窗口，放进got
+        public static Form ReceiveInto(List<byte[]> got)
+        {
+            Form form = new Form();
+            IntPtr handle = form.Handle;
+            CommProcess.MainThread.m_sender = form;
+            CommProcess.MainThread.RecvValidDataEvent = new Action<byte[]>(f => got.Add(f));
+            return form;
+        }
+
+        // 连向terminal的TCP客户端通道
+        public static CommDevice.DevTcpClient TcpClientTo(System.Net.Sockets.TcpListener terminal)
+        {
+            CommInfo.InfoDevice info = new CommInfo.InfoDevice();
+            info._Com_Net = 1;
+            info._DeviceType = 1;
+            info._DeviceAddr = "127.0.0.1:" + ((System.Net.IPEndPoint)terminal.LocalEndpoint).Port;
+            CommDevice.DevTcpClient dev = new CommDevice.DevTcpClient(info);
+            dev.MaintainDevice();
+            return dev;
+        }
+
         public static int FreePort()
         {
             System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
