@@ -23,14 +23,7 @@ namespace GWRtuTest.Tests
             Assert.Contains("1-主控公钥更新", text);
             Assert.Equal("1122334455667788", GlbDBAccess.m_acs.GetParaSetData("", "", "15", "8", "Rand1"));
             byte[] unit = DatabaseTests.DataUnit("", "", "15", 8, "密钥更新");
-            Assert.Equal(TestSupport.Hex("88 77 66 55 44 33 22 11"), Slice(unit, 1 + 2 + 144, 8));
-        }
-
-        static byte[] Slice(byte[] b, int start, int len)
-        {
-            byte[] r = new byte[len];
-            System.Array.Copy(b, start, r, 0, len);
-            return r;
+            Assert.Equal(TestSupport.Hex("88 77 66 55 44 33 22 11"), TestSupport.Slice(unit, 1 + 2 + 144, 8));
         }
 
         [Fact]

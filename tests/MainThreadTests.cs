@@ -105,21 +105,14 @@ namespace GWRtuTest.Tests
             RingBuffer rb = new RingBuffer();
             rb.Write(ref stream, 0, 9000);
             rb.RecvDealIndex = 8000;
-            Assert.Equal(Slice(stream, 8000, 1000), rb.ReadRecvData(1000));
+            Assert.Equal(TestSupport.Slice(stream, 8000, 1000), rb.ReadRecvData(1000));
             Assert.Throws<ArgumentException>(() => rb.ReadRecvData(1001));
 
             // the write index wraps behind the read index, then a write overruns 1761 unread bytes
             rb.Write(ref stream, 9000, 3000);
             rb.Write(ref stream, 12000, 8000);
             Assert.Equal(10239, (rb.RecvIndex + RingBuffer.RecvSize - rb.RecvDealIndex) % RingBuffer.RecvSize);
-            Assert.Equal(Slice(stream, 20000 - 10239, 10239), rb.ReadRecvData(10239));
-        }
-
-        internal static byte[] Slice(byte[] b, int start, int len)
-        {
-            byte[] r = new byte[len];
-            Array.Copy(b, start, r, 0, len);
-            return r;
+            Assert.Equal(TestSupport.Slice(stream, 20000 - 10239, 10239), rb.ReadRecvData(10239));
         }
     }
 }

@@ -79,19 +79,19 @@ namespace GWRtuTest.Tests
                 stream[i] = (byte)(i % 251);
             byte[] buf = new byte[10240];
 
-            pty.Write(MainThreadTests.Slice(stream, 0, 9000));
+            pty.Write(TestSupport.Slice(stream, 0, 9000));
             int n = 0;
             Assert.True(TestSupport.WaitFor(() => (n += dev.ReadDevice(buf, n, 8000 - n)) == 8000));
             TestSupport.WaitFor(() => false, 500);
             // the write index wraps behind the read index, then the data overruns what is unread
-            pty.Write(MainThreadTests.Slice(stream, 9000, 3000));
+            pty.Write(TestSupport.Slice(stream, 9000, 3000));
             TestSupport.WaitFor(() => false, 500);
-            pty.Write(MainThreadTests.Slice(stream, 12000, 8000));
+            pty.Write(TestSupport.Slice(stream, 12000, 8000));
             TestSupport.WaitFor(() => false, 500);
 
             n = dev.ReadDevice(buf, 0, 0);
             Assert.True(n >= 9000, n.ToString());
-            Assert.Equal(MainThreadTests.Slice(stream, 20000 - n, n), MainThreadTests.Slice(buf, 0, n));
+            Assert.Equal(TestSupport.Slice(stream, 20000 - n, n), TestSupport.Slice(buf, 0, n));
             dev.CloseDevice();
         }
 

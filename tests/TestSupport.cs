@@ -71,6 +71,13 @@ namespace GWRtuTest.Tests
             return port;
         }
 
+        public static byte[] Slice(byte[] b, int start, int len)
+        {
+            byte[] r = new byte[len];
+            Array.Copy(b, start, r, 0, len);
+            return r;
+        }
+
         public static byte[] Hex(string hex)
         {
             hex = hex.Replace(" ", "");
