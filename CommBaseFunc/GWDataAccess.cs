@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.OleDb;
 using System.Globalization;
-using CommBaseFunc;
 
 
 namespace CommBaseFunc
@@ -24,9 +23,9 @@ namespace CommBaseFunc
             // The database file is looked up in the current working directory, not beside the
             // executable, so the path changes if the working directory changes.
             string path = System.Environment.CurrentDirectory + "\\GWManage.mdb";
-            string connetionString = 
+            string connectionString = 
                 "Provider = Microsoft.Jet.OLEDB.4.0; Data Source = " + path;
-            m_conn = new OleDbConnection(connetionString);
+            m_conn = new OleDbConnection(connectionString);
         }
 
 
