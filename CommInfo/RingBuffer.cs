@@ -192,7 +192,7 @@ namespace CommInfo
                 // The data is written anyway, and the processed index jumps forward by
                 // MinimumDiscardData (1024 bytes), or past every overwritten byte if that is more,
                 // giving up the oldest unprocessed bytes to make room.
-                RecvDealIndex = (RecvDealIndex + Math.Max(unread + count - RecvSize + 1, CommInfo.RingBuffer.MinimumDiscardData))
+                RecvDealIndex = (RecvDealIndex + Math.Max(unread + count - RecvSize + 1, MinimumDiscardData))
                     % RecvSize;
             }
             return count;
