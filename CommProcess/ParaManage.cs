@@ -58,16 +58,16 @@ namespace CommProcess
             {
                 switch (pDev._DeviceType)
                 {
-                    case 1: //连接方式为232
+                    case CommInfo.DeviceType.SerialPort: //连接方式为232
                         {
                             CommDevice.Dev232 dev232 = new CommDevice.Dev232(pDev);
                             DeviceList.Add(pDev._DeviceID, dev232);//设备连接列表；
                         }
                         break;
-                    case 8://短信猫
+                    case CommInfo.DeviceType.SMS://短信猫
                         {
-                            CommDevice.DevSMS dev232 = new CommDevice.DevSMS(pDev);
-                            DeviceList.Add(pDev._DeviceID, dev232);//设备连接列表；
+                            CommDevice.DevSMS devSMS = new CommDevice.DevSMS(pDev);
+                            DeviceList.Add(pDev._DeviceID, devSMS);//设备连接列表；
                         };
                         break;
                 }
@@ -76,9 +76,9 @@ namespace CommProcess
             {
                 switch (pDev._DeviceType)
                 {
-                    case 9://连接方式为服务器
+                    case CommInfo.DeviceType.TCPServer://连接方式为服务器
                         {
-                            CommDevice.DevTcpServer dev232 = new CommDevice.DevTcpServer(pDev);
+                            CommDevice.DevTcpServer devTcpServer = new CommDevice.DevTcpServer(pDev);
                             // One HeartType flag is set, chosen by protocol. Protocols not listed
                             // leave all flags as the server created them.
                             switch (pDev._ProtocolType)
@@ -87,33 +87,33 @@ namespace CommProcess
                                 case CommInfo.ProtocolID.XLT:
                                 case CommInfo.ProtocolID.WL:
                                     {
-                                        dev232.HeartType[0] = true;//招呼终端上送设备标识号
+                                        devTcpServer.HeartType[(int)CommInfo.HeartBeatType.HLGPRS] = true;//招呼终端上送设备标识号
                                     } break;
                                 case CommInfo.ProtocolID.NW:
                                 case CommInfo.ProtocolID.XJ:
                                 case CommInfo.ProtocolID.ZJ:
                                     {
-                                        dev232.HeartType[1] = true;//招呼终端上送设备标识号
+                                        devTcpServer.HeartType[(int)CommInfo.HeartBeatType.ZJLC] = true;//招呼终端上送设备标识号
                                     } break;
                                 case CommInfo.ProtocolID.GW:
                                 case CommInfo.ProtocolID.Managent:
                                     {
-                                        dev232.HeartType[3] = true;//招呼终端上送设备标识号
+                                        devTcpServer.HeartType[(int)CommInfo.HeartBeatType.GW_HEAT] = true;//招呼终端上送设备标识号
                                     } break;
                             }
-                            DeviceList.Add(pDev._DeviceID, dev232);//设备连接列表；
+                            DeviceList.Add(pDev._DeviceID, devTcpServer);//设备连接列表；
                         } break;
                     case 1://连接方式为客户端
                         {
-                            CommDevice.DevTcpClient dev232 = new CommDevice.DevTcpClient(pDev);
-                            DeviceList.Add(pDev._DeviceID, dev232);//设备连接列表；
+                            CommDevice.DevTcpClient devTcpClient = new CommDevice.DevTcpClient(pDev);
+                            DeviceList.Add(pDev._DeviceID, devTcpClient);//设备连接列表；
                         } break;
-                    case 11://连接方式为模拟3761客户端
+                    case CommInfo.DeviceType.TcpClient://连接方式为模拟3761客户端
                         {
-                            CommDevice.DevTcpClient dev232 = new CommDevice.DevTcpClient(pDev);
-                            DeviceList.Add(pDev._DeviceID, dev232);//设备连接列表；
+                            CommDevice.DevTcpClient devTcpClient = new CommDevice.DevTcpClient(pDev);
+                            DeviceList.Add(pDev._DeviceID, devTcpClient);//设备连接列表；
                         } break;
-                    case 14://连接方式为定时Gprs服务器
+                    case CommInfo.DeviceType.ClientServer://连接方式为定时Gprs服务器
                         {
                             // The port is the text after the first colon, or the whole text if
                             // there is none: "host:5100" and "5100" both give 5100. A parse error

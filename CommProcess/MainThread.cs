@@ -53,7 +53,7 @@ namespace CommProcess
         /// <summary>
         /// Window that receives file-upload data. The parameterless constructor resets it to null.
         /// </summary>
-        public static ContainerControl m_sender1 = null;         //通知文件上传数据的上层窗口；
+        public static ContainerControl m_senderFileTrans = null;         //通知文件上传数据的上层窗口；
 
         /// <summary>
         /// 协议解析模块需要引用的临时的环形buffer；
@@ -78,7 +78,7 @@ namespace CommProcess
         /// </summary>
         public MainThread()
         {
-            m_sender1 = null;
+            m_senderFileTrans = null;
             ParaMana = null;
             CurInfoDev = new InfoDevice();
             // Replaces the 10240-byte array from the field initializer. AddErrByte flushes at 200
@@ -153,19 +153,19 @@ namespace CommProcess
                     // The Hashtable indexer looks up by key, not by position. Key 1 is the ID
                     // LoadDevice always assigns, and LoadDevice stores only that one device.
                     IDevice dev = (IDevice)ParaMana.DeviceList[1];
-                    if (dev.DevType == 1)       //串口
+                    if (dev.DevType == DeviceType.SerialPort)       //串口
                     {
                         if (dev.GetDeviceStatus() == DeviceStatus.OK)       //如果通讯是正常的话，就进行数据处理；                        
                         {
                             FillRingBufferFromRevBuf(dev);         //从底层buf中搬移数据
                         }
                     }
-                    else if (dev.DevType == 9)  //TCP服务器
+                    else if (dev.DevType == DeviceType.TCPServer)  //TCP服务器
                     {
                         // For a TCP server, only the client whose remote terminal address equals
                         // GlbData.TermAddr is read. Other connected clients are not read here.
-                        ArrayList cilentList = ((DevTcpServer)dev).ClientConnection;
-                        DevTcpClient c = GetTrueClient(cilentList);
+                        ArrayList clientList = ((DevTcpServer)dev).ClientConnection;
+                        DevTcpClient c = GetTrueClient(clientList);
                         if (c != null)
                             FillRingBufferFromRevBuf(c);         //从底层buf中搬移数据
                     }
@@ -245,7 +245,7 @@ namespace CommProcess
                 {
                     ((IDevice)var.Value).MaintainDevice();
                 }
-                catch (ObjectDisposedException exp) { exp.GetHashCode(); break; }
+                catch (ObjectDisposedException) { break; }
             }
         }
         /// <summary>
@@ -265,13 +265,13 @@ namespace CommProcess
                     // Each of these single characters is also sent to the UI on its own as a
                     // one-byte array, while it stays in the error buffer. m_sender must be set
                     // before any unparsed byte arrives.
-                    string[] GW = { ".", "+", "E", "O", "*", "K", "T" };  //脏字符
+                    string[] DirtyChars = { ".", "+", "E", "O", "*", "K", "T" };  //脏字符
                     for (int i = 0; i < 7; i++)
                     {
-                        byte[] GWE = { (byte)GW[i].ToCharArray()[0] };
-                        if (Err_Msg[ErrMsgCount - 1] == (byte)GWE[0])
+                        byte[] DirtyChar = { (byte)DirtyChars[i].ToCharArray()[0] };
+                        if (Err_Msg[ErrMsgCount - 1] == DirtyChar[0])
                         {
-                            m_sender.BeginInvoke(RecvValidDataEvent, GWE);//上抛有效数据；
+                            m_sender.BeginInvoke(RecvValidDataEvent, DirtyChar);//上抛有效数据；
                             break;
                         }
                     }
@@ -294,7 +294,7 @@ namespace CommProcess
                                 }
                                 else if (Err_Msg[i] == 0x68 && Err_Msg[i + 5] == 0x68)
                                 {
-                                    byte[] FourPostion = new byte[ErrMsgCount - i];
+                                    byte[] NanWangFrame = new byte[ErrMsgCount - i];
                                     if (i > 0)
                                     {
                                         byte[] Other = new byte[i];
@@ -306,10 +306,10 @@ namespace CommProcess
                                     }
                                     for (int j = 0; j < ErrMsgCount - i; j++)
                                     { 
-                                        FourPostion[j] = Err_Msg[i + j];
+                                        NanWangFrame[j] = Err_Msg[i + j];
                                     }
-                                    SaveDataFrameToLog(FourPostion, "NanWangRecv");
-                                    m_sender.BeginInvoke(RecvValidDataEvent, FourPostion);//上抛有效数据；
+                                    SaveDataFrameToLog(NanWangFrame, "NanWangRecv");
+                                    m_sender.BeginInvoke(RecvValidDataEvent, NanWangFrame);//上抛有效数据；
                                     // Moving i past the end and clearing the count both end the
                                     // scan. The second format relies on this, since it has no
                                     // break.
@@ -366,11 +366,11 @@ namespace CommProcess
             ProtocolID protocol = ProtocolID.GW;
             try
             {
-                if (IDev.DevType == 1)
+                if (IDev.DevType == DeviceType.SerialPort)
                 {
                     protocol = ((Dev232)IDev).deviceinfo._ProtocolType;
                 }
-                else if (IDev.DevType == 9)
+                else if (IDev.DevType == DeviceType.TCPServer)
                 {
                     protocol = ((DevTcpServer)IDev).deviceinfo._ProtocolType;
                 }
@@ -490,7 +490,7 @@ namespace CommProcess
                         m_sender.BeginInvoke(RecvValidDataEvent, lFrame);
                         
                     }
-                    if (m_sender1 != null)  //通知文件上传数据
+                    if (m_senderFileTrans != null)  //通知文件上传数据
                     {
                     }
                         // Frames with 15 at offset 12 are also copied into the file-transfer ring,
@@ -713,9 +713,9 @@ namespace CommProcess
             {
                 // Devices of types 14, 9 and 10 are cast to DevTcpServer, so any device stored
                 // with those types must be one.
-                if (((IDevice)var.Value).DevType == 14 ||
-                        ((IDevice)var.Value).DevType == 9 ||
-                        ((IDevice)var.Value).DevType == 10)
+                if (((IDevice)var.Value).DevType == DeviceType.ClientServer ||
+                        ((IDevice)var.Value).DevType == DeviceType.TCPServer ||
+                        ((IDevice)var.Value).DevType == DeviceType.UDPServer)
                 {
                     ((DevTcpServer)var.Value).ClearGprsGarbage(1);
                 }
