@@ -186,10 +186,10 @@ namespace CommDevice
 			SvrSock = new Socket(System.Net.Sockets.AddressFamily.InterNetwork,System.Net.Sockets.SocketType.Stream,System.Net.Sockets.ProtocolType.Tcp);
 			m_bClientServer = false;
 			//n 种类型的heartbeat
-			if(deviceinfo._DeviceType == 14)
+			if(deviceinfo._DeviceType == DeviceType.ClientServer)
 			m_bClientServer=true;
 			else
-				m_hearttype = new bool[5];
+				m_hearttype = new bool[(int)HeartBeatType.ITEMNUM];
 			csName = deviceinfo._DeviceAddr;
 			ChanelInfoList = new System.Collections.Hashtable(53);
             DevStatus = DeviceStatus.Connecting;

@@ -19,9 +19,9 @@ namespace CommDevice
         #region IDevice constant
         private const int DefaultDevCapacity = 10240;		//device receive buffer
         private const int DefaultSocketCapacity = 1024;		//tcp receive buffer
-        private NetEvent d;
-        private NetEvent f;
-        private NetEvent g;
+        private NetEvent connectedServerHandler;
+        private NetEvent receivedDatagramHandler;
+        private NetEvent disConnectedServerHandler;
         #endregion
 
         #region member field
@@ -160,25 +160,25 @@ namespace CommDevice
         {
             add
             {
-                NetEvent netEvent_old = this.d;
+                NetEvent netEvent_old = this.connectedServerHandler;
                 NetEvent netEvent_combined;
                 do
                 {
                     netEvent_combined = netEvent_old;
                     NetEvent value_new = (NetEvent)System.Delegate.Combine(netEvent_combined, value);
-                    netEvent_old = System.Threading.Interlocked.CompareExchange<NetEvent>(ref this.d, value_new, netEvent_combined);
+                    netEvent_old = System.Threading.Interlocked.CompareExchange<NetEvent>(ref this.connectedServerHandler, value_new, netEvent_combined);
                 }
                 while (netEvent_old != netEvent_combined);
             }
             remove
             {
-                NetEvent netEvent_old = this.d;
+                NetEvent netEvent_old = this.connectedServerHandler;
                 NetEvent netEvent_removed;
                 do
                 {
                     netEvent_removed = netEvent_old;
                     NetEvent value_removed = (NetEvent)System.Delegate.Remove(netEvent_removed, value);
-                    netEvent_old = System.Threading.Interlocked.CompareExchange<NetEvent>(ref this.d, value_removed, netEvent_removed);
+                    netEvent_old = System.Threading.Interlocked.CompareExchange<NetEvent>(ref this.connectedServerHandler, value_removed, netEvent_removed);
                 }
                 while (netEvent_old != netEvent_removed);		
             }
@@ -188,25 +188,25 @@ namespace CommDevice
         {
             add 
             {
-                NetEvent netEvent_old = this.f;
+                NetEvent netEvent_old = this.receivedDatagramHandler;
                 NetEvent netEvent_combined;	
                 do
                 {
                     netEvent_combined = netEvent_old;
                     NetEvent value_new = (NetEvent)System.Delegate.Combine(netEvent_combined, value);
-                    netEvent_old = System.Threading.Interlocked.CompareExchange<NetEvent>(ref this.f, value_new, netEvent_combined);
+                    netEvent_old = System.Threading.Interlocked.CompareExchange<NetEvent>(ref this.receivedDatagramHandler, value_new, netEvent_combined);
                 }
                 while (netEvent_old != netEvent_combined);
             }
             remove 
             {                
-                NetEvent netEvent_old = this.f;
+                NetEvent netEvent_old = this.receivedDatagramHandler;
                 NetEvent netEvent_removed;
                 do
                 {
                     netEvent_removed = netEvent_old;
                     NetEvent value_removed = (NetEvent)System.Delegate.Remove(netEvent_removed, value);
-                    netEvent_old = System.Threading.Interlocked.CompareExchange<NetEvent>(ref this.f, value_removed, netEvent_removed);
+                    netEvent_old = System.Threading.Interlocked.CompareExchange<NetEvent>(ref this.receivedDatagramHandler, value_removed, netEvent_removed);
                 }
                 while (netEvent_old != netEvent_removed);
             }
@@ -216,25 +216,25 @@ namespace CommDevice
         {
             add
             {
-                NetEvent netEvent_old = this.g;
+                NetEvent netEvent_old = this.disConnectedServerHandler;
                 NetEvent netEvent_combined;
                 do
                 {
                     netEvent_combined = netEvent_old;
                     NetEvent value_new = (NetEvent)System.Delegate.Combine(netEvent_combined, value);
-                    netEvent_old = System.Threading.Interlocked.CompareExchange<NetEvent>(ref this.g, value_new, netEvent_combined);
+                    netEvent_old = System.Threading.Interlocked.CompareExchange<NetEvent>(ref this.disConnectedServerHandler, value_new, netEvent_combined);
                 }
                 while (netEvent_old != netEvent_combined);
             }
             remove
             {
-                NetEvent netEvent_old = this.g;
+                NetEvent netEvent_old = this.disConnectedServerHandler;
                 NetEvent netEvent_removed;
                 do
                 {
                     netEvent_removed = netEvent_old;
                     NetEvent value_removed = (NetEvent)System.Delegate.Remove(netEvent_removed, value);
-                    netEvent_old = System.Threading.Interlocked.CompareExchange<NetEvent>(ref this.g, value_removed, netEvent_removed);
+                    netEvent_old = System.Threading.Interlocked.CompareExchange<NetEvent>(ref this.disConnectedServerHandler, value_removed, netEvent_removed);
                 }
                 while (netEvent_old != netEvent_removed);
             }
@@ -495,9 +495,9 @@ namespace CommDevice
                     this.count = 0;
                     this.DevStatus = DeviceStatus.Running;
 
-                    if (this.d != null)
+                    if (this.connectedServerHandler != null)
                     {
-                        d(this, this);
+                        connectedServerHandler(this, this);
                     }
 
                     if (sock != null)
@@ -553,8 +553,8 @@ namespace CommDevice
                 {
                     TypeExit = ExitType.NormalExit;
 
-                    if (g != null)
-                        g(this, this);
+                    if (disConnectedServerHandler != null)
+                        disConnectedServerHandler(this, this);
 
                     CloseDevice();
                     return;
@@ -563,8 +563,8 @@ namespace CommDevice
                 {
                     SaveRcv(this.SocketRecvBuf, 0, recvByteCount);
 
-                    if (this.f != null)
-                        this.f(this, this);
+                    if (this.receivedDatagramHandler != null)
+                        this.receivedDatagramHandler(this, this);
 
                     if ((sock != null) && (this.DevStatus == DeviceStatus.Startup || this.DevStatus == DeviceStatus.Running))
                     {
@@ -580,8 +580,8 @@ namespace CommDevice
 
                     TypeExit = ExitType.ExceptionExit;//raise exception
 
-                    if (g != null)
-                        g(this, this);
+                    if (disConnectedServerHandler != null)
+                        disConnectedServerHandler(this, this);
 
                     CloseDevice();
                 }
@@ -660,8 +660,8 @@ namespace CommDevice
             {
                 if (this.ServerSock != null && this.ServerSock.IfClientSvr== false)
                 {
-                    bool[] heartType1 = ServerSock.HeartType;
-                    if (heartType1[0])
+                    bool[] heartType = ServerSock.HeartType;
+                    if (heartType[(int)HeartBeatType.HLGPRS])
                     {
                         if (Detect102HeartBeat())
                         {
@@ -669,7 +669,7 @@ namespace CommDevice
                             return;
                         }
                     }
-                    if (heartType1[1])
+                    if (heartType[(int)HeartBeatType.ZJLC])
                     {
                         if (DetectZJHeartBeat())
                         {
@@ -677,7 +677,7 @@ namespace CommDevice
                             return;
                         }
                     }
-                    if (heartType1[3])
+                    if (heartType[(int)HeartBeatType.GW_HEAT])
                     {
                         if (DetectGWHeartBeat())
                         {
@@ -888,7 +888,6 @@ namespace CommDevice
 
                         bSendFrm = true;
 
-                        SendFrmData[3] = SendFrmData[3];
                         SendFrmData[5] = 0xfa;
                         for (int i = 0; i < 7; i++)
                             tmpbuf[i] = SendFrmData[i + 1];
@@ -915,7 +914,6 @@ namespace CommDevice
             int nHeartFrmLen=0;
             ushort wCrc16Check=0;
             byte[] HeartFrmData=new byte[20];
-            byte[] tmpbuf=new byte[20];
             byte[] SendFrmData = new byte[13]{0x68,0x93,0x12,0x94,0x08,0x00,0x00,0x68,0x21,0x00,0x00,0x32,0x16};
 
             while ((m_DevRecvIndex - m_nDealZhgPtr + DevTcpClient.DefaultDevCapacity) % DevTcpClient.DefaultDevCapacity >= 13)
@@ -968,7 +966,6 @@ namespace CommDevice
 
                 //save channel info here
                 string sOldRemoteTermAddr = m_sRemoteTerminalAddr;
-                StringBuilder sbtermaddr = new StringBuilder(11);
                 m_sRemoteTerminalAddr = string.Format("{0:X02}{1:X02}{3:X02}{2:X02}", HeartFrmData[1], HeartFrmData[2], HeartFrmData[3], HeartFrmData[4]);
                 for (int i = 1; i < 5; i++)
                 {
@@ -1026,7 +1023,6 @@ namespace CommDevice
                 m_nDealZhgPtr = (m_nDealZhgPtr + 13 + nHeartFrmLen) % DevTcpClient.DefaultDevCapacity;                
             }
             HeartFrmData = null;
-            tmpbuf = null;
             SendFrmData = null;
             return bSendFrm;
 		}
@@ -1037,7 +1033,6 @@ namespace CommDevice
             int nHeartFrmLen=0;
             ushort wCrc16Check=0;
             byte[] HeartFrmData=new byte[30];
-            byte[] tmpbuf=new byte[20];
 		    byte[] SendFrmData=new byte[26]{0x68,0x4A,0x00,0x4A,0x00,0x68,
 											0x0b,0x00,0x00,0x00,0x00,0x00,0x00,
 											0x60,0x00,0x00,0x04,0x00,0x02,0x00,
@@ -1096,14 +1091,12 @@ namespace CommDevice
 
                 //save channel info here
                 string sOldRemoteTermAddr = m_sRemoteTerminalAddr;
-                StringBuilder sbtermaddr = new StringBuilder(11);
                 UInt16 tmpaddr;
                 tmpaddr = (UInt16)(HeartFrmData[9] + HeartFrmData[10] * 256);
                 if (GlbData.AddrBase == 1)
                     m_sRemoteTerminalAddr = string.Format("{0:X02}{1:X02}{2:X04}", HeartFrmData[8], HeartFrmData[7], tmpaddr);
                 else
                 {
-                    tmpaddr = (UInt16)(HeartFrmData[9] + HeartFrmData[10] * 256);
                     m_sRemoteTerminalAddr = string.Format("{0:X02}{1:X02}{2:D05}", HeartFrmData[8], HeartFrmData[7], tmpaddr);
                 }
 
@@ -1167,7 +1160,6 @@ namespace CommDevice
 
             }
             HeartFrmData = null;
-            tmpbuf = null;
             SendFrmData = null;
             return bSendFrm;
 		}

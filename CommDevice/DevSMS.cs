@@ -151,8 +151,7 @@ namespace CommDevice
             {
                 try
                 {
-                    string receiveData = string.Empty;
-                    receiveData = s_port.ReadExisting();
+                    string receiveData = s_port.ReadExisting();
                     LastReadTime = DateTime.Now;
                     int i = 0;
                     for (i = 0; i < receiveData.Length; i++)
@@ -215,12 +214,8 @@ namespace CommDevice
                     CloseDevice();
                 }
             }
-            catch (ObjectDisposedException e)
+            catch (ObjectDisposedException)
             {
-                if (e != null)
-                {
-                    e = null;
-                }
             }
         }
         /// <summary>
@@ -270,7 +265,6 @@ namespace CommDevice
                 DevStatus = SMSDevStatus.SetPDU;
                 // AtCommand holds the last command sent. Reply matching and timeouts depend on it,
                 // and an empty value means nothing is outstanding.
-                AtCommand = string.Empty;
                 AtCommand = "ATE1 +CMGF=0\r";
                 LastSendTime = DateTime.Now;
                 if (deviceinfo._Com_Net == 0)
@@ -292,7 +286,6 @@ namespace CommDevice
             if (Opened)
             {
                 DevStatus = SMSDevStatus.SetCNMI;
-                AtCommand = string.Empty;
                 AtCommand = "AT+CNMI=2,1,0,0,0\r";
                 LastSendTime = DateTime.Now;
                 if (deviceinfo._Com_Net == 0)
@@ -486,7 +479,7 @@ namespace CommDevice
         /// </summary>
         private bool GetIndex(ref short p_index)
         {
-            bool bReslut = false;
+            bool bResult = false;
             lock (this)
             {
                 if (m_DealIndex != m_Index)
@@ -494,10 +487,10 @@ namespace CommDevice
                     p_index = IndexBuf[m_DealIndex];
                     ++m_DealIndex;
                     m_DealIndex %= 50;
-                    bReslut = true;
+                    bResult = true;
                 }
             }
-            return bReslut;
+            return bResult;
         }
 
         /*维护设备*/
@@ -815,7 +808,6 @@ namespace CommDevice
             DevStatus = SMSDevStatus.Receiving;
             if (Opened)
             {
-                AtCommand = string.Empty;
                 AtCommand = string.Format("AT+CMGR={0}\r", index);
                 LastSendTime = DateTime.Now;
                 if (deviceinfo._Com_Net == 0)

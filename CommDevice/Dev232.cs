@@ -372,9 +372,8 @@ namespace CommDevice
                     WriteBuf(ref recvCache, 0, num); 
                 }
             }
-            catch (Exception err)
+            catch (Exception)
             {
-                string exception = err.StackTrace.ToString();
                 // A read failure closes the port but leaves DevStatus as Close, so MaintainDevice
                 // reopens it on a later call.
                 CloseDevice();
