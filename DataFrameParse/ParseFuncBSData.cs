@@ -290,7 +290,7 @@ namespace DataFrameParse
                                 // bits 2-3 give the integer digit count minus 4 (range 4-7).
                                 // Example: 0x09 (1001b) gives 2 decimals and 6 integer digits.
                                 retValue += "\r\n有功电能示值的小数位个数：" + ((code & 0x03) + 1).ToString() + " \r\n有功电能示值的整数位个数：" +
-                                    ((int)(((code & 0x0C) / 4) + 4)).ToString() + " ";
+                                    ((code & 0x0C) / 4 + 4).ToString() + " ";
                             }
                             else if (strSubItemName.IndexOf("用户大类号及用户小类号") >= 0)
                             {

@@ -114,8 +114,6 @@ namespace DataFrameParse
 
             string strTemp = "";
             strTemp = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "10", "ConfigInfo");
-            if (strTemp == "")
-                strTemp = "";
 
             // An empty or absent value gives count 0 and no records.
             int i = strTemp.Trim().Length / 54;           
@@ -138,8 +136,6 @@ namespace DataFrameParse
 
             string strTemp = "";
             strTemp = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "11", "ConfigInfo");
-            if (strTemp == "")
-                strTemp = "";
 
             int i = strTemp.Trim().Length / 10;
 
@@ -175,8 +171,6 @@ namespace DataFrameParse
             int iFrameLength = startIndex;
             string strTemp = "";
             strTemp = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "13", "ConfigInfo");
-            if (strTemp == "")
-                strTemp = "";
 
             // Records are 3 bytes each.
             int i = strTemp.Trim().Length / 6;
@@ -204,8 +198,6 @@ namespace DataFrameParse
                 strTemp = "0";
             Frame[iFrameLength++] = (byte)(int.Parse(strTemp));
             strTemp = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "14", "ConfigInfo");
-            if (strTemp == "")
-                strTemp = "";
 
             // The length check uses the trimmed length but Substring uses the untrimmed string, so
             // leading spaces shift the parsed bytes.
@@ -222,8 +214,6 @@ namespace DataFrameParse
             int iFrameLength = startIndex;
             string strTemp = "";
             strTemp = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "15", "ConfigInfo");
-            if (strTemp == "")
-                strTemp = "";
 
             // Records are 9 bytes each.
             int i = strTemp.Trim().Length / 18;
@@ -245,12 +235,8 @@ namespace DataFrameParse
             string strTemp_1 = "";
 
             strTemp_0 = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "16", "VWebUserName");
-            if (strTemp_0 == "")
-                strTemp_0 = "";
 
             strTemp_1 = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "16", "VWebUserPwd");
-            if (strTemp_1 == "")
-                strTemp_1 = "";
 
             // User name and password each take a fixed 32-byte zero-padded field.
             MakeUpData(ref Frame, iFrameLength, strTemp_0 , "ASCII", 32); 
@@ -961,8 +947,6 @@ namespace DataFrameParse
                 strNum = "0";
             Frame[iFrameLength++] = (byte)(int.Parse(strNum));
             string strAddr = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "33", "ConfigInfo");
-            if (strAddr == "")
-                strAddr = "";
 
             for (int i = 0; i < strAddr.Trim().Length / 2; i++)
             {
@@ -976,8 +960,6 @@ namespace DataFrameParse
             int iFrameLength = startIndex;
             string strTemp = "";
             strTemp = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "34", "ParaInfo");
-            if (strTemp == "")
-                strTemp = "";
 
             // Records are 6 bytes each.
             int i = strTemp.Trim().Length / 12; 
@@ -1035,45 +1017,29 @@ namespace DataFrameParse
         {
             int iFrameLength = startIndex;
             string strIndex = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "37", "CommPort");
-            if (strIndex == "")
-                strIndex = "";
             // GetByteFromstrHex is given the stored text as is, so each field must already be a
             // two-digit hex value.
             Frame[iFrameLength++] = BaseFunction.GetByteFromstrHex(strIndex); 
            
             strIndex = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "37", "CtrlByte");
-            if (strIndex == "")
-                strIndex = "";
             Frame[iFrameLength++] = BaseFunction.GetByteFromstrHex(strIndex); 
             
             strIndex = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "37", "TimeOutP");
-            if (strIndex == "")
-                strIndex = "";
             Frame[iFrameLength++] = BaseFunction.GetByteFromstrHex(strIndex); 
             
             strIndex = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "37", "TimeOutB");
-            if (strIndex == "")
-                strIndex = "";
             Frame[iFrameLength++] = BaseFunction.GetByteFromstrHex(strIndex); 
           
             strIndex = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "37", "RetryCount");
-            if (strIndex == "")
-                strIndex = "";
             Frame[iFrameLength++] = BaseFunction.GetByteFromstrHex(strIndex); 
             
             strIndex = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "37", "Period");
-            if (strIndex == "")
-                strIndex = "";
             Frame[iFrameLength++] = BaseFunction.GetByteFromstrHex(strIndex); 
                        
             strIndex = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "37", "Nums");
-            if (strIndex == "")
-                strIndex = "";
             Frame[iFrameLength++] = BaseFunction.GetByteFromstrHex(strIndex); 
            
             string strWeek = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "37", "Addrs");
-            if (strWeek == "")
-                strWeek = "";
            
             // Entries are 4 bytes (8 hex characters) each.
             int i = strWeek.Trim().Length / 8;
@@ -1102,8 +1068,6 @@ namespace DataFrameParse
             Frame[iFrameLength++] = (byte)(int.Parse(strBigAccount));
           
             string strAddr = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "38", "ConfigInfo");
-            if (strAddr == "")
-                strAddr = "";
 
             for (int i = 0; i < strAddr.Trim().Length / 2; i++)
             {
@@ -1126,8 +1090,6 @@ namespace DataFrameParse
             Frame[iFrameLength++] = (byte)(int.Parse(strBigAccount));
             
             string strAddr = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "39", "ConfigInfo");
-            if (strAddr == "")
-                strAddr = "";
 
             for (int i = 0; i < strAddr.Trim().Length / 2; i++)
             {
@@ -1191,8 +1153,6 @@ namespace DataFrameParse
                 if (strPeriodMark == "")
                     strPeriodMark = "00";
                 strPara = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "41", "PowerValue1");
-                if (strPara == "")
-                    strPara = "";
                 Frame[iFrameLength++] = BaseFunction.GetByteFromstrHex(strPeriodMark); 
                 
                 for (int i = 0; i < strPara.Length / 2; i++)
@@ -1210,8 +1170,6 @@ namespace DataFrameParse
                 if (strPeriodMark == "")
                     strPeriodMark = "00";
                 strPara = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "41", "PowerValue2");
-                if (strPara == "")
-                    strPara = "";
                 Frame[iFrameLength++] = BaseFunction.GetByteFromstrHex(strPeriodMark); 
                 
                 for (int i = 0; i < strPara.Length / 2; i++)
@@ -1228,8 +1186,6 @@ namespace DataFrameParse
                 if (strPeriodMark == "")
                     strPeriodMark = "00";
                 strPara = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "41", "PowerValue3");
-                if (strPara == "")
-                    strPara = "";
 
                 Frame[iFrameLength++] = BaseFunction.GetByteFromstrHex(strPeriodMark); 
                
@@ -1626,8 +1582,6 @@ namespace DataFrameParse
                 strUnit = "0"; 
             
             string strPeriod = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "65", "SendPeriod");
-            if (strPeriod == "")
-                strPeriod = "";
           
             string strTime=GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "65", "BaseTime");
             if(strTime=="")
@@ -1642,8 +1596,6 @@ namespace DataFrameParse
                 strCount = "0"; 
            
             string strData = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "65", "InfoValue");
-            if (strData == "")
-                strData = "";
 
             // The unit goes in bits 6–7 and the period in bits 0–5. For example, unit 1 and period
             // 15 give 0x4F. An empty SendPeriod makes int.Parse throw.
@@ -1680,8 +1632,6 @@ namespace DataFrameParse
                 strUnit = "0"; 
            
             string strPeriod = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "66", "SendPeriod");
-            if (strPeriod == "")
-                strPeriod = "";
             
             string strTime = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "66", "BaseTime");
             if (strTime == "")
@@ -1696,8 +1646,6 @@ namespace DataFrameParse
                 strCount = "0"; 
           
             string strData = GlbDBAccess.m_acs.GetParaSetData(m_PlanID, m_InfoID, "2", "66", "InfoValue");
-            if (strData == "")
-                strData = "";
 
             Frame[iFrameLength++] = (byte)(int.Parse(strUnit) * 64 + int.Parse(strPeriod));
 
@@ -3599,7 +3547,7 @@ namespace DataFrameParse
             }
             else if (DataFormat == "GS03")
             {
-                int v =(int) int.Parse(strValue);
+                int v = int.Parse(strValue);
                 int n = 0;
                 string strTemp;
                 if (v < 0) n = 1;
@@ -3615,9 +3563,9 @@ namespace DataFrameParse
             else if (DataFormat == "GS04")
             {
                 int n = 0;
-                int v = (int)int.Parse(strValue);
+                int v = int.Parse(strValue);
                 if (v < 0) n = 1;
-                v = (int)Math.Abs(v);
+                v = Math.Abs(v);
                 // Two BCD digits in bits 0–6 with the sign in bit 7. For example, -5 gives 0x85.
                 // Magnitudes above 79 run into the sign bit.
                 Frame[iFrameLength++] = (byte)(BaseFunction.GetBCDFromByte(v)+ n * 0x80);  
@@ -3629,7 +3577,7 @@ namespace DataFrameParse
                 if (dTemp < 0) n = 1;
                 // One decimal place is kept. For example, 242.5 gives 2425, which is written as
                 // BCD 25 then 24. Bit 7 of the second byte is the sign.
-                int v = (int)Math.Abs((double)(dTemp * 10));
+                int v = (int)Math.Abs(dTemp * 10);
 
                 Frame[iFrameLength++] = BaseFunction.GetBCDFromByte(v % 100); 
                 Frame[iFrameLength++] = (byte)(BaseFunction.GetBCDFromByte(v / 100)+n*0x80); 
@@ -3641,7 +3589,7 @@ namespace DataFrameParse
                 if (dTemp < 0) n = 1;
                 // Two decimal places are kept. For example, 5 gives 500, which is written as 00
                 // 05.
-                int v= (int)Math.Abs((double)(dTemp * 100));
+                int v= (int)Math.Abs(dTemp * 100);
 
                 Frame[iFrameLength++] = BaseFunction.GetBCDFromByte(v % 100); 
                 Frame[iFrameLength++] = (byte)(BaseFunction.GetBCDFromByte(v / 100)+n*0x80); 
@@ -3663,7 +3611,7 @@ namespace DataFrameParse
                 // The sign is discarded, and one decimal place is kept. For example, 220 becomes
                 // "2200" and is written as bytes 0x00 0x22. This assumes IntToSpecStr left-pads to
                 // four digits.
-                int v= (int)Math.Abs((double)(double.Parse(strValue) * 10));
+                int v= (int)Math.Abs(double.Parse(strValue) * 10);
                 string strTemp = BaseFunction.IntToSpecStr(v, 4, "0");
          
                 Frame[iFrameLength++] = BaseFunction.GetByteFromstrHex(strTemp.Substring(2, 2));
@@ -3671,7 +3619,7 @@ namespace DataFrameParse
             }
             else if (DataFormat == "GS22")
             {
-                int v = (int)Math.Abs((double)(double.Parse(strValue) * 10));
+                int v = (int)Math.Abs(double.Parse(strValue) * 10);
                 // One byte holding two digits with one implied decimal. For example, 5.5 is
                 // written as 0x55. Values of 10 or more need more than two digits.
                 string strTemp = BaseFunction.IntToSpecStr(v, 2, "0");
@@ -3681,7 +3629,7 @@ namespace DataFrameParse
             {
                 // Four decimal places across three BCD bytes with no sign. For example, 6 gives
                 // 60000, which is written as 00 00 06.
-                int v =(int)Math.Abs((double)(double.Parse(strValue)) * 10000);
+                int v =(int)Math.Abs(double.Parse(strValue) * 10000);
                 Frame[iFrameLength++] = BaseFunction.GetBCDFromByte(v % 100);
                 Frame[iFrameLength++] = BaseFunction.GetBCDFromByte(v / 100 % 100);
                 Frame[iFrameLength++] = BaseFunction.GetBCDFromByte(v / 10000 % 100);   
@@ -3694,7 +3642,7 @@ namespace DataFrameParse
 
                 // Three decimals. Bit 7 of the top byte is the sign, so the top BCD pair must stay
                 // at or below 79.
-                int v = (int)Math.Abs((double)(double.Parse(strValue) * 1000));
+                int v = (int)Math.Abs(double.Parse(strValue) * 1000);
                
                 Frame[iFrameLength++] = BaseFunction.GetBCDFromByte(v % 100);
                 Frame[iFrameLength++] = BaseFunction.GetBCDFromByte(v / 100 % 100);
@@ -3704,7 +3652,7 @@ namespace DataFrameParse
             {
                 // Three decimals and two BCD bytes, so only magnitudes below 10.000 fit. Any
                 // higher digits are dropped by the % 100.
-                int v = (int)Math.Abs((double)(double.Parse(strValue) * 1000));
+                int v = (int)Math.Abs(double.Parse(strValue) * 1000);
                 Frame[iFrameLength++] = BaseFunction.GetBCDFromByte(v % 100); 
                 Frame[iFrameLength++] = BaseFunction.GetBCDFromByte(v / 100 % 100); 
             }

@@ -120,7 +120,7 @@ namespace DataFrameParse
 
                     // Two BCD digits from the low byte plus one digit from the low nibble of the
                     // high byte give a value from 0 to 999. Bit 4 of the high byte is the sign.
-                    lVal = (Int64)(
+                    lVal = (
                         BaseFunction.GetByteFromBCD(pData[startIndex])
                         + BaseFunction.GetByteFromBCD((Byte)(pData[startIndex + 1] & 0x0f)) * 100
                         );
@@ -147,7 +147,7 @@ namespace DataFrameParse
                     // Seven BCD digits: three full bytes plus the low nibble of the fourth byte,
                     // up to 9999999. Bit 4 of the fourth byte is the sign, and bit 6 picks the
                     // larger unit in every branch below.
-                    lVal = (Int64)(
+                    lVal = (
                         BaseFunction.GetByteFromBCD(pData[startIndex])
                         + BaseFunction.GetByteFromBCD(pData[startIndex + 1]) * 100
                         + BaseFunction.GetByteFromBCD(pData[startIndex + 2]) * 10000
@@ -239,7 +239,7 @@ namespace DataFrameParse
 
                     // Bit 7 is the direction and is masked off before the two-digit BCD value is
                     // read. A set bit means 下浮.
-                    lVal = (Int64)BaseFunction.GetByteFromBCD((Byte)(pData[startIndex] & 0x7f));
+                    lVal = BaseFunction.GetByteFromBCD((Byte)(pData[startIndex] & 0x7f));
                     strTmp = "上浮";
                     if ((pData[startIndex] & 0x80) > 0)
                     {
@@ -626,7 +626,7 @@ namespace DataFrameParse
                             // For ERC3 the count of data unit identifiers is derived from a byte
                             // seven positions back, taking off 6 and dividing by 4. A value of 14
                             // gives 2 identifiers.
-                            int iDataUnite = ((int)(pData[iIndex - 7] - 6)) / 4;
+                            int iDataUnite = (pData[iIndex - 7] - 6) / 4;
                             for (int k = 1; k <= iDataUnite; k++)
                             {
                                 strVal += SubItemName + k.ToString() + ": "
@@ -642,7 +642,7 @@ namespace DataFrameParse
                         {
                             // The repeat count is the byte just before the current field, which
                             // the previous sub-item left as the point count.
-                            int iDataUnite = (int)pData[iIndex - 1];
+                            int iDataUnite = pData[iIndex - 1];
                             for (int k = 1; k <= iDataUnite; k++)
                             {
                                 strVal += "越限时对比总加组第" + k.ToString() + "测量点有功总电能示值: "
@@ -655,7 +655,7 @@ namespace DataFrameParse
                         }
                         else if (i == 22 && SubItemName.IndexOf("越限时参照总加组测量点有功") >= 0) //参照总加组越限
                         {
-                            int iDataUnite = (int)pData[iIndex - 1];
+                            int iDataUnite = pData[iIndex - 1];
                             for (int k = 1; k <= iDataUnite; k++)
                             {
                                 strVal += "越限时参照总加组第" + k.ToString() + "测量点有功总电能示值: "
@@ -711,7 +711,7 @@ namespace DataFrameParse
                         {
                             // Each unknown meter takes ByteCount address bytes plus one byte for
                             // phase and signal quality and one byte for protocol.
-                            int iDataUnite = (int)pData[iIndex - 1];
+                            int iDataUnite = pData[iIndex - 1];
                             for (int k = 1; k <= iDataUnite; k++)
                             {
                                 strVal += string.Format("第{0}块未知电表通信地址：{1} \r\n\r\n",

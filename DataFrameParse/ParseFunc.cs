@@ -214,7 +214,7 @@ namespace DataFrameParse
                     }
                     else
                     {
-                        iValue = iValue + BaseFunction.GetByteFromBCD((Byte)(pData[startIndex + i])) * (Int64)Math.Pow(100, iReverseIndex);
+                        iValue = iValue + BaseFunction.GetByteFromBCD(pData[startIndex + i]) * (Int64)Math.Pow(100, iReverseIndex);
                     }
                 }
             }
@@ -240,7 +240,7 @@ namespace DataFrameParse
                     }
                     else
                     {
-                        iValue = iValue + BaseFunction.GetByteFromBCD((Byte)(pData[startIndex + i])) * (Int64)Math.Pow(100, iReverseIndex);
+                        iValue = iValue + BaseFunction.GetByteFromBCD(pData[startIndex + i]) * (Int64)Math.Pow(100, iReverseIndex);
                     }
                 }
             }
