@@ -13,7 +13,7 @@ namespace DataFrameParse
         public static string ExplainOneFn(byte[] pData, String strAFN, int iFn, ref int iIndex)
         {
             int iPos = iIndex;
-            int ioutSN = -1;
+            int iVerifyResult = -1;
             string returnStr = "";
             switch (strAFN)
             {
@@ -276,13 +276,13 @@ namespace DataFrameParse
                                 if (MS_OpenPort() == 0)
                                 {
                                     stringBuilder06.Append("\r\n报文" + temp + "\r\n");
-                                    ioutSN = SessionConsultVerify(temp);
+                                    iVerifyResult = SessionConsultVerify(temp);
 
-                                    if (ioutSN == 0)
+                                    if (iVerifyResult == 0)
                                     {
                                         stringBuilder06.Append("验证成功\r\n");
                                     }
-                                    else if (ioutSN == 1001)
+                                    else if (iVerifyResult == 1001)
                                     {
                                         stringBuilder06.Append("验证失败 报文4错误\r\n");
                                     }
@@ -369,11 +369,11 @@ namespace DataFrameParse
                                 returnStr += "---- 密文校验错误 \r\n";
                                 break;
                             case 0x03:    //03：对称MAC验证失败
-                                string iter = ByteArrayToHexString(pData, iPos + 1, 8, true);
-                                string ser = ByteArrayToHexString(pData, iPos + 9, 8, true);
-                                CommBaseFunc.GlbDBAccess.m_acs.UpdateParaSetData("", "", "15", "5", "random", iter);
-                                CommBaseFunc.GlbDBAccess.m_acs.UpdateParaSetData("", "", "15", "5", "serial", ser);
-                                returnStr += string.Format("---- 对称MAC验证失败，当前终端随机数<{0}>、模块序列号<{1}>\r\n", iter, ser);
+                                string random = ByteArrayToHexString(pData, iPos + 1, 8, true);
+                                string serial = ByteArrayToHexString(pData, iPos + 9, 8, true);
+                                CommBaseFunc.GlbDBAccess.m_acs.UpdateParaSetData("", "", "15", "5", "random", random);
+                                CommBaseFunc.GlbDBAccess.m_acs.UpdateParaSetData("", "", "15", "5", "serial", serial);
+                                returnStr += string.Format("---- 对称MAC验证失败，当前终端随机数<{0}>、模块序列号<{1}>\r\n", random, serial);
                                 break;
                             default:
                                 returnStr += "---- 无法识别的错误类型 \r\n";
