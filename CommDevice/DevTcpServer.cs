@@ -397,7 +397,7 @@ namespace CommDevice
 				return;
 			}
 			System.Net.Sockets.Socket ClientSock;
-			int int_RecCount = 0;
+			int recvCount = 0;
 			try
 			{
 				lock(ClientSocket.ModifyLock)
@@ -406,7 +406,7 @@ namespace CommDevice
 				if(ClientSock == null)return;
 				// EndReceive runs under ModifyLock and after a null check because the client's
 				// socket may be cleared concurrently.
-				int_RecCount = ClientSock.EndReceive(iar);
+				recvCount = ClientSock.EndReceive(iar);
 				}
 			}
 			catch(Exception exp) 
@@ -426,7 +426,7 @@ namespace CommDevice
 				if(ClientSocket == null || ClientSock == null)return;
 
 				// A zero-byte read means the remote side closed the connection gracefully.
-				if(int_RecCount == 0)//用异步方法，终止条件是接收到的字节数为0
+				if(recvCount == 0)//用异步方法，终止条件是接收到的字节数为0
 				{
 					ClientSocket.TypeOfExit = ExitType.NormalExit; 
 					ClientSocket.StatusSet	= DeviceStatus.Connecting;
@@ -434,7 +434,7 @@ namespace CommDevice
 					return;
 				}
 				//数据接收到ClientSocket.RecvBuf,由調用者从ClientSocket.RecvBuf取时设锁
-				ClientSocket.SaveRcv(ClientSocket.SocketRecvBuf,0,int_RecCount);
+				ClientSocket.SaveRcv(ClientSocket.SocketRecvBuf,0,recvCount);
 
 				if (RecvData != null)
 				{
