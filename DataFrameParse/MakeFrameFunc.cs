@@ -16,33 +16,33 @@ namespace DataFrameParse
         /// Maps DayOfWeek to the protocol's Monday=1 … Sunday=7 numbering, since .NET numbers
         /// Sunday as 0.
         /// </summary>
-        private static int GetWeekIndex(DayOfWeek dayOfWeek1)
+        private static int GetWeekIndex(DayOfWeek dayOfWeek)
         {
-            if (dayOfWeek1 == DayOfWeek.Sunday)
+            if (dayOfWeek == DayOfWeek.Sunday)
             {
                 return 7;
             }
-            else if (dayOfWeek1 == DayOfWeek.Monday)
+            else if (dayOfWeek == DayOfWeek.Monday)
             {
                 return 1;
             }
-            else if (dayOfWeek1 == DayOfWeek.Tuesday)
+            else if (dayOfWeek == DayOfWeek.Tuesday)
             {
                 return 2;
             }
-            else if (dayOfWeek1 == DayOfWeek.Wednesday)
+            else if (dayOfWeek == DayOfWeek.Wednesday)
             {
                 return 3;
             }
-            else if (dayOfWeek1 == DayOfWeek.Thursday)
+            else if (dayOfWeek == DayOfWeek.Thursday)
             {
                 return 4;
             }
-            else if (dayOfWeek1 == DayOfWeek.Friday)
+            else if (dayOfWeek == DayOfWeek.Friday)
             {
                 return 5;
             }
-            else if (dayOfWeek1 == DayOfWeek.Saturday)
+            else if (dayOfWeek == DayOfWeek.Saturday)
             {
                 return 6;
             }

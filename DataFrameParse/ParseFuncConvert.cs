@@ -49,8 +49,7 @@ namespace DataFrameParse {
             // Both bytes zero is answered with a single entry of 0 instead of decoding bits, so
             // the caller always gets at least one value.
             if( (LowByte==0) && (HighByte==0)) {
-                int [] intValues2 = new int[1];
-                return intValues2;
+                return new int[1];
             } else {
                 byte[] fnFromLowBytes = GetBytesFromConByte(LowByte);
                 int[] intValues = new int[fnFromLowBytes.Length];
